@@ -1,0 +1,7 @@
+public class AdCasualSample : AdMainSample
+{
+    void Start()
+    {
+        AppLovin.InitializeSdk();
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+
+namespace JALNEDOR
+{
+    public static class GameObjectExtensions
+    {
+        public static GameObject CreateFromResources(string path)
+        {
+            var gameObject = default(UnityEngine.Object);
+            gameObject = Resources.Load(path);
+
+            // Throws if nothing exists at the path, since Instantiate gets null.
+            gameObject = UnityEngine.Object.Instantiate(gameObject);
+
+            var value = gameObject as GameObject;
+            // Instantiate appends "(Clone)" to the name; this copies the source name back onto the
+            // instance.
+            value.name = gameObject.name;
+            return value;
+        }
+
+        public static void Destroy(this GameObject gameObject)
+        {
+            Destroy(gameObject, 0);
+        }
+
+
+        public static void Destroy(this GameObject gameObject, float time)
+        {
+            if (gameObject == null)
+            {
+                return;
+            }
+
+            // Outside play mode the object is left untouched.
+            if (Application.isPlaying)
+            {
+                // Hides and detaches the object at once, since Object.Destroy only takes effect at
+                // the end of the frame or after the delay, and leaves the old parent's hierarchy.
+                gameObject.SetActive(false);
+                gameObject.name = "__DestroyGameObject";
+                gameObject.transform.parent = null;
+                gameObject.transform.localScale = Vector3.zero;
+                gameObject.transform.localPosition = Vector3.zero;
+                // Reading .material creates a per-object material instance; its texture is cleared
+                // before the renderer loses it.
+                if (gameObject != null && gameObject.GetComponent<Renderer>() != null && gameObject.GetComponent<Renderer>().material != null)
+                {
+                    gameObject.GetComponent<Renderer>().material.mainTexture = null;
+                    gameObject.GetComponent<Renderer>().material = null;
+                }
+                UnityEngine.Object.Destroy(gameObject, time);
+            }
+        }
+
+        public static GameObject Clone(this GameObject gameObject, bool? active = null, Transform parent = null)
+        {
+            if (gameObject == null)
+            {
+                return null;
+            }
+
+            var pickup = UnityEngine.Object.Instantiate<GameObject>(gameObject);
+            pickup.name = gameObject.name;
+
+            if (parent == null)
+            {
+                // Without an explicit parent the copy becomes a sibling of the source; false keeps
+                // local values instead of world ones.
+                pickup.transform.SetParent(gameObject.transform.parent, false);
+            }
+            else
+            {
+                pickup.transform.SetParent(parent.transform, false);
+            }
+
+            // Copied again after reparenting so the copy matches the source's local transform
+            // under the new parent.
+            pickup.transform.localPosition = gameObject.transform.localPosition;
+            pickup.transform.localScale = gameObject.transform.localScale;
+            pickup.transform.localRotation = gameObject.transform.localRotation;
+
+            // Null keeps the active state inherited from the source.
+            if (active != null)
+            {
+                pickup.SetActive((bool)active);
+            }
+
+            return pickup;
+        }
+
+        public static T Clone<T>(this GameObject gameObject, bool? active = null, Transform parent = null) where T : class
+        {
+            if (gameObject == null)
+            {
+                return null;
+            }
+
+            var copy = Clone(gameObject, active, parent);
+            // Returns null when the copy has no component of type T, while the copy itself stays
+            // in the scene.
+            return copy.GetComponent<T>();
+        }
+    }
+}
