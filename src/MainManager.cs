@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using JALNEDOR.Json2;
+using Json2 = JALNEDOR.Json2;
 using JALNEDOR;
 using JALNEDOR.Ad;
 

@@ -8,6 +8,7 @@ namespace JALNEDOR
     [System.Serializable]
     public class GeneralDto
     {
+        public enum GeneralId { Announce = 1, Exit = 2, Evaluation_J = 3, Evaluation_E = 4, Interstitial = 5 }
         public int id;          //TableのID
         /// <summary>
         /// Rows can be switched off without deleting them.

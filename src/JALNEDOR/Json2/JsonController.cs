@@ -69,7 +69,7 @@ namespace JALNEDOR.Json2
             }
         }
 
-        public virtual JsonController Start(Action<JsonController, WWW> result, float timeLimit = 0f)
+        public virtual JsonController Start(Action<JsonController, WWW> result = null, float timeLimit = 0f)
         {
             JsonThread.StartCoroutine(Thread(result, timeLimit));
 

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the single-instance components.
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+}
