@@ -148,6 +148,11 @@ namespace JALNEDOR
 
         public static void CancelAllLocalNotifications()
         {
+            var ids = Ids;
+            for (var i = 0; i < ids.Count; i++)
+            {
+                CancelLocalNotification(ids[i]);
+            }
         }
 
         public static void ClearBadge()

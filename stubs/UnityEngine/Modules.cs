@@ -156,8 +156,18 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        /// <summary>How many times it was played (the stand-in makes no sound).</summary>
+        public int PlayCount { get; private set; }
+        public void Play()
+        {
+            isPlaying = true;
+            PlayCount++;
+            var count = PlayCount;
+            // A sound that does not loop ends a moment later.
+            if (!loop) Engine.Later(() => { if (PlayCount == count) isPlaying = false; }, 30);
+        }
         public void Stop() { isPlaying = false; }
     }
 }

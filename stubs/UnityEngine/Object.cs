@@ -447,6 +447,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Broadcast("OnApplicationQuit");
+            WWW.WaitPending();
             PlayerPrefs.Save();
         }
 

@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Linq;
+using JALNEDOR.Ad;
+using SimpleSQL;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using static Player.Build;
+
+namespace Player
+{
+    /// <summary>The scenes, built from the game's own components and wired as the code reads them.</summary>
+    static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.Register("Start", StartScene);
+            SceneManager.Register("LevelSelect", LevelSelectScene);
+            SceneManager.Register("StageSelect", StageSelectScene);
+            SceneManager.Fallback = DemoScene;
+        }
+
+        /// <summary>The objects that live through every scene (DontDestroyOnLoad).</summary>
+        public static void Persistent()
+        {
+            var db = Obj("DBManagerBasic");
+            Add<DBManagerBasic>(db);
+            var userDb = Resources.Load<TextAsset>("UserDatabase");
+            var sql = Add<SimpleSQLManager>(db, "databaseFile", userDb);
+            Add<ORMAccess>(Obj("ORMAccess", db.transform), "dbManager", sql);
+
+            var mst = Obj("DBManagerBasicMst");
+            Add<DBManagerBasicMst>(mst);
+            var mstDb = Resources.Load<TextAsset>("MasterDatabase");
+            var mstSql = Add<SimpleSQLManager>(mst, "databaseFile", mstDb);
+            Add<ORMAccessMst>(Obj("ORMAccessMst", mst.transform), "dbManager", mstSql, "database", mstDb);
+
+            var main = Obj("MainManager");
+            var manager = Add<MainManager>(main);
+            var t = main.transform;
+
+            var sounds = Obj("Sounds", t).transform;
+            manager.BgmList = new[] { "BGM_Game", "BGM_Main" }.Select(n => { var a = Add<AudioSource>(Obj(n, sounds)); a.loop = true; return a; }).ToList();
+            manager.SeList = System.Enum.GetNames(typeof(MainManager.SoundType)).Select(n => Add<AudioSource>(Obj("SE_" + n, sounds))).ToList();
+
+            manager.loadWindow = Window("LoadWindow", t, "Loading...");
+
+            var exit = Add<ExitWindow>(Obj("ExitWindow", t));
+            var dialog = Window("ExitDialog", exit.transform, "Quit", "Do you want to quit the game?");
+            Set(exit, "window", dialog);
+            dialog.gameObject.SetActive(true);
+            Button("ExitYes", dialog.transform, null, main, "EndGame", "");
+            Button("ExitNo", dialog.transform, null, dialog, "Close", "");
+            dialog.gameObject.SetActive(false);
+            manager.exitWindow = exit;
+
+            var evaluation = Add<EvaluationWindow>(Obj("EvaluationWindow", t));
+            manager.evaluation = evaluation;
+
+            var general = Add<GeneralController>(Obj("GeneralController", t), "exitWindow", exit, "evaluationWindow", evaluation);
+            var update = Window("UpdateWindow", general.transform);
+            update.gameObject.SetActive(true);
+            general.titleLabel = Label("UpdateTitle", update.transform);
+            general.textLabel = Label("UpdateText", update.transform);
+            general.yesButton = Button("UpdateYes", update.transform, null, main, "OpenGooglePlay", "", update, "Close", "");
+            general.lateButton = Button("UpdateLater", update.transform, null, update, "Close", "");
+            update.gameObject.SetActive(false);
+            general.updatewindow = update;
+
+            Ads(t, manager);
+        }
+
+        static T View<T>(string unitId) where T : AdViewBase
+        {
+            var view = ScriptableObject.CreateInstance<T>();
+            var id = Field(typeof(T), "_appId");
+            if (id != null)
+            {
+                var adId = new AdId();
+                Set(adId, "android", unitId);
+                id.SetValue(view, adId);
+            }
+            return view;
+        }
+
+        static AdLauncher Launcher(GameObject go, int spot, AdEventBase listener, params AdViewBase[] views)
+        {
+            return Add<AdLauncher>(go, "_spot", spot, "_adViewList", views, "_adEventList", new[] { listener });
+        }
+
+        /// <summary>The ad components: banner (spot 1), the three stage interstitials (2 to 4), the video (5).</summary>
+        static void Ads(Transform parent, MainManager manager)
+        {
+            var ads = Obj("Ads", parent).transform;
+            var banner = Obj("AdBanner", ads);
+            Set(Add<AdBanner>(banner), "adLauncher", Launcher(banner, 1, banner.GetComponent<AdBanner>(), View<AdMobMediationBannerView>("ca-app-pub-3940256099942544/6300978111")));
+
+            var names = new[] { "StageClearInterstitial", "StageReplayInterstitial", "StageOutInterstitial" };
+            var interstitials = new List<AdInterstitial>();
+            for (var i = 0; i < names.Length; i++)
+            {
+                var go = Obj(names[i], ads);
+                var ad = Add<AdInterstitial>(go);
+                Set(ad, "adLauncher", Launcher(go, 2 + i, ad, View<AdMobMediationInterstitialView>("ca-app-pub-3940256099942544/1033173712"), View<AppLovinInterstitialView>("")));
+                interstitials.Add(ad);
+            }
+            manager.stageClearInterstirial = interstitials[0];
+            manager.stageReplayInterstirial = interstitials[1];
+            manager.stageOutInterstirial = interstitials[2];
+
+            var video = Obj("AdVideo", ads);
+            var adVideo = Add<AdVideo>(video);
+            Set(adVideo, "adLancher", Launcher(video, 5, adVideo, View<AdMobRewardBasedVideoView>("ca-app-pub-3940256099942544/5224354917"), View<ApplovinRewardedVideoView>("")));
+        }
+
+        static void StartScene()
+        {
+            Add<StartManager>(Obj("StartManager"));
+        }
+
+        static void LevelSelectScene()
+        {
+            var root = Obj("LevelSelect");
+            var select = Add<LevelSelect>(root);
+            var levels = new List<LevelBase>();
+            for (var i = 1; i <= 5; i++)
+            {
+                var go = Obj("Level" + i, root.transform);
+                go.transform.localPosition = new Vector3(0, 300 - 150 * i, 0);
+                levels.Add(Add<LevelBase>(go, "manager", select, "backGround", Sprite("Background", go.transform, "frame_1"),
+                    "levelLabel", Label("LevelLabel", go.transform), "starLabel", Label("StarLabel", go.transform), "lockObj", Obj("Lock", go.transform)));
+            }
+            Set(select, "levels", levels);
+            Life();
+        }
+
+        static void StageSelectScene()
+        {
+            var root = Obj("StageSelectManager");
+            var manager = Add<StageSelectManager>(root);
+            var list = Obj("StageList", root.transform);
+            list.transform.localPosition = new Vector3(-105, 300, 0);
+            var stage = Obj("Stage", list.transform, false);
+            var stageBase = Add<StageBase>(stage, "manager", manager, "backGround", Sprite("Background", stage.transform, "frame_1"),
+                "numberLabel", Label("Number", stage.transform), "progressLabel", Label("Progress", stage.transform),
+                "timeLabel", Label("BestTime", stage.transform), "clearObj", Obj("ClearMark", stage.transform));
+            Set(manager, "stagebase", stageBase);
+            Set(manager, "starNumLabel", Label("StarNum", root.transform));
+            Set(manager, "animator", Add<Animator>(root));
+            Button("Back", root.transform, null, root, "Back", "");
+            Life();
+        }
+
+        static void Life()
+        {
+            var life = Obj("Life");
+            Add<LifeLabel>(life, "label", Label("LifeLabel", life.transform));
+        }
+
+        /// <summary>Any other name: a scene holding one object with the component of that name (the library's demos).</summary>
+        static System.Action DemoScene(string name)
+        {
+            var type = typeof(MainManager).Assembly.GetTypes().FirstOrDefault(x => x.Name == name && typeof(MonoBehaviour).IsAssignableFrom(x) && !x.IsAbstract);
+            if (type == null) return null;
+            return () => Obj(name).AddComponent(type);
+        }
+    }
+}

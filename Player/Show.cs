@@ -1,0 +1,56 @@
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    /// <summary>The `show` command: what is on screen, and what the stand-ins recorded.</summary>
+    static class Show
+    {
+        public static string Text()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("Scene: " + SceneManager.GetActiveScene().name);
+            foreach (var root in Engine.Objects.Where(g => g.transform.parent == null && g.activeInHierarchy))
+                Tree(sb, root, 1);
+            var windows = Engine.Objects.Select(g => g.GetComponent<Window>()).Where(w => w != null && w.window != null && w.window.activeInHierarchy).Select(w => w.name).ToList();
+            sb.AppendLine("Windows open: " + (windows.Count == 0 ? "none" : string.Join(", ", windows)));
+            var board = Board();
+            if (board != null) sb.Append(board);
+            sb.AppendLine("Ads on screen: " + (AdScreen.OnScreen.Count == 0 ? "none" : string.Join(", ", AdScreen.OnScreen)));
+            sb.AppendLine("Notifications: " + (Phone.Notifications.Count == 0 ? "none" : string.Join("; ", Phone.Notifications)));
+            sb.AppendLine("Opened URLs: " + (Application.OpenedUrls.Count == 0 ? "none" : string.Join(" ", Application.OpenedUrls)));
+            sb.AppendLine("Analytics: " + string.Join("; ", Firebase.Analytics.FirebaseAnalytics.Log.Concat(AppsFlyer.Log)));
+            return sb.ToString();
+        }
+
+        static void Tree(StringBuilder sb, GameObject go, int depth)
+        {
+            var parts = new StringBuilder();
+            foreach (var c in go.GetComponents<Component>())
+            {
+                if (c is UILabel l) parts.Append(" \"" + l.text.Replace("\n", "\\n") + "\"");
+                else if (c is UISprite s) parts.Append(" sprite=" + s.spriteName + " color=" + s.color);
+                else if (c is Animator a && a.LastTrigger != null) parts.Append(" animator=" + a.LastTrigger);
+                else if (c is AudioSource au && au.isPlaying) parts.Append(" playing");
+                else if (c is UnityEngine.UI.Text t) parts.Append(" \"" + t.text + "\"");
+            }
+            var p = go.transform.localPosition;
+            var at = p == Vector3.zero ? "" : " at (" + p.x.ToString("0") + "," + p.y.ToString("0") + ")";
+            sb.AppendLine(new string(' ', depth * 2) + go.name + at + parts);
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeInHierarchy) Tree(sb, child.gameObject, depth + 1);
+        }
+
+        static string Board()
+        {
+            return null;
+        }
+
+        public static Vector3 CellPosition(GameManager game, int x, int y)
+        {
+            return Vector3.zero;
+        }
+    }
+}

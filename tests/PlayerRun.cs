@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using StandIn;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs the Player as the program runs, with its own save folder, against a server stand-in on
+    /// loopback that outlives the run (so a second start meets the same server).
+    /// </summary>
+    public sealed class PlayerRun : IDisposable
+    {
+        public readonly StandInServer Server = new StandInServer { Print = false };
+        public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "gp-test-" + Guid.NewGuid().ToString("N"), "files");
+        /// <summary>A network address to use instead of the server (a server that is down).</summary>
+        public string Network;
+
+        /// <summary>Starts the program, types the commands, and answers what it printed.</summary>
+        public string Start(params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            info.Environment["UNITY_PERSISTENT_DATA_PATH"] = SaveFolder;
+            info.Environment["UNITY_NETWORK"] = Network ?? Server.BaseAddress;
+            using (var process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                process.StandardInput.Write(string.Join("\n", commands) + "\n");
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEnd();
+                if (!process.WaitForExit(120000)) process.Kill();
+                error.Wait();
+                return output;
+            }
+        }
+
+        /// <summary>The part of the output printed after the n-th `show` (1-based) up to the next command.</summary>
+        public static string Shown(string output, int n = 1)
+        {
+            var at = -1;
+            for (var i = 0; i < n; i++) at = output.IndexOf("> show\n", at + 1, StringComparison.Ordinal);
+            if (at < 0) return "";
+            var end = output.IndexOf("\n> ", at + 7, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            try { Directory.Delete(Path.GetDirectoryName(SaveFolder), true); } catch (IOException) { }
+        }
+    }
+}

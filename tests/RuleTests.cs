@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using JALNEDOR;
+using JALNEDOR.Ad;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class RuleTests
+    {
+        [Theory]
+        [InlineData("1.0.0", "1.0.0", 0)]
+        [InlineData("1.10", "1.9", 1)]
+        [InlineData("1.0.1", "1.1.0", -1)]
+        [InlineData("1.0.0.1", "1.0.0", 1)]
+        [InlineData("1.0", "1.0.0", -1)]
+        [InlineData("1.x", "1.0", -2)]
+        [InlineData("", "1.0", -1)]
+        public void CompareVersion_orders_versions_part_by_part(string target, string compare, int expected)
+        {
+            Assert.Equal(expected, ApplicationExtensions.CompareVersion(target, compare));
+        }
+
+        [Fact]
+        public void AdManager_Judge_picks_by_spot_language_and_share()
+        {
+            using (var server = new StandInServer { Print = false })
+            {
+                Environment.SetEnvironmentVariable("UNITY_NETWORK", server.BaseAddress);
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gp-rules-" + Guid.NewGuid().ToString("N")));
+                server.Data["adList"] = System.Text.Json.Nodes.JsonNode.Parse(@"[
+                    { ""id"": 1, ""spot"": 7, ""type"": 0, ""active"": true, ""percent"": 30, ""language"": """" },
+                    { ""id"": 2, ""spot"": 7, ""type"": 1, ""active"": true, ""percent"": 100, ""language"": """" },
+                    { ""id"": 3, ""spot"": 7, ""type"": 2, ""active"": true, ""percent"": 100, ""language"": ""korean"" },
+                    { ""id"": 4, ""spot"": 8, ""type"": 0, ""active"": false, ""percent"": 100, ""language"": """" }
+                ]");
+                AdManager.Initialize();
+                Engine.Run(5);
+                Assert.Equal(AdStatus.Loaded, AdManager.AdStatus);
+
+                var picks = Enumerable.Range(0, 4000).Select(_ => AdManager.Judge(7).id).ToList();
+                var first = picks.Count(id => id == 1) / 4000.0;
+                Assert.InRange(first, 0.26, 0.34);
+                Assert.Equal(4000, picks.Count(id => id == 1 || id == 2));
+                Assert.Null(AdManager.Judge(8));
+                Assert.Null(AdManager.Judge(9));
+            }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void First_start_registers_and_shows_the_level_select()
+        {
+            using (var run = new PlayerRun())
+            {
+                var shown = PlayerRun.Shown(run.Start("show"));
+                Assert.Contains("Scene: LevelSelect", shown);
+                Assert.Contains("\"Lv.1\"", shown);
+                Assert.Contains("\"0/10\"", shown);
+                foreach (var need in new[] { "\"5\"", "\"15\"", "\"30\"", "\"50\"" }) Assert.Contains(need, shown);
+                Assert.Equal(4, shown.Split('\n').Count(l => l.Trim() == "Lock"));
+                Assert.Contains("\"10/35\"", shown);
+                Assert.Contains("BGM_Main playing", shown);
+                Assert.Single(run.Server.Requests, r => r.Path.EndsWith("/User/Register"));
+            }
+        }
+
+        [Fact]
+        public void Second_start_logs_in_with_the_kept_id()
+        {
+            using (var run = new PlayerRun())
+            {
+                run.Start();
+                var id = run.Server.Requests.Single(r => r.Path.EndsWith("/User/Login")).Form["generateId"];
+                run.Start();
+                Assert.Single(run.Server.Requests, r => r.Path.EndsWith("/User/Register"));
+                Assert.Equal(2, run.Server.Requests.Count(r => r.Path.EndsWith("/User/Login") && r.Form["generateId"] == id));
+            }
+        }
+
+        [Fact]
+        public void An_open_rank_leads_to_its_stages_and_a_locked_one_does_nothing()
+        {
+            using (var run = new PlayerRun())
+            {
+                var output = run.Start("tap Level2", "show", "tap Level1", "show", "tap Back", "show");
+                Assert.Contains("Scene: LevelSelect", PlayerRun.Shown(output, 1));
+                var stages = PlayerRun.Shown(output, 2);
+                Assert.Contains("Scene: StageSelect", stages);
+                Assert.Equal(10, stages.Split('\n').Count(l => l.Trim().StartsWith("Stage(Clone)")));
+                Assert.Contains("StarNum \"0\"", stages);
+                Assert.Contains("Number \"10\"", stages);
+                Assert.Contains("Stage(Clone) at (210,-440)", stages);
+                Assert.Contains("Scene: LevelSelect", PlayerRun.Shown(output, 3));
+            }
+        }
+
+        [Fact]
+        public void Escape_opens_the_exit_dialog_and_yes_ends_after_the_logout()
+        {
+            using (var run = new PlayerRun())
+            {
+                var output = run.Start("key escape", "show", "tap ExitYes", "show");
+                Assert.Contains("Windows open: ExitDialog", PlayerRun.Shown(output, 1));
+                Assert.Contains("[Application.Quit]", output);
+                Assert.Equal("", PlayerRun.Shown(output, 2));
+                Assert.Contains(run.Server.Requests, r => r.Path.EndsWith("/GameLogOut"));
+            }
+        }
+
+        [Fact]
+        public void Pause_schedules_the_reminder_and_logs_out_and_resume_cancels_it()
+        {
+            using (var run = new PlayerRun())
+            {
+                var output = run.Start("pause", "show", "resume", "show");
+                Assert.Contains("Notifications: #1 'GradationPuzzle'", PlayerRun.Shown(output, 1));
+                Assert.Contains("in 172800s", PlayerRun.Shown(output, 1));
+                Assert.Contains("Notifications: none", PlayerRun.Shown(output, 2));
+                var logout = run.Server.Requests.Single(r => r.Path.EndsWith("/GameLogOut"));
+                Assert.Equal("0", logout.Form["clear_stage"]);
+                Assert.Equal("10", logout.Form["life"]);
+            }
+        }
+    }
+}
