@@ -16,6 +16,7 @@ namespace Player
             SceneManager.Register("Start", StartScene);
             SceneManager.Register("LevelSelect", LevelSelectScene);
             SceneManager.Register("StageSelect", StageSelectScene);
+            SceneManager.Register("Game", GameScene);
             SceneManager.Fallback = DemoScene;
         }
 
@@ -53,7 +54,13 @@ namespace Player
             dialog.gameObject.SetActive(false);
             manager.exitWindow = exit;
 
-            var evaluation = Add<EvaluationWindow>(Obj("EvaluationWindow", t));
+            var evaluationObject = Obj("EvaluationWindow", t);
+            var review = Window("ReviewWindow", evaluationObject.transform, "", "", "");
+            review.gameObject.SetActive(true);
+            var yes = Button("ReviewYes", review.transform, null, evaluationObject, "Yes", "");
+            var later = Button("ReviewLater", review.transform, null, evaluationObject, "Later", "");
+            review.gameObject.SetActive(false);
+            var evaluation = Add<EvaluationWindow>(evaluationObject, "window", review, "yesLabel", Add<UILabel>(yes), "laterLabel", Add<UILabel>(later));
             manager.evaluation = evaluation;
 
             var general = Add<GeneralController>(Obj("GeneralController", t), "exitWindow", exit, "evaluationWindow", evaluation);
@@ -131,6 +138,11 @@ namespace Player
             }
             Set(select, "levels", levels);
             Life();
+            var bonus = Window("LoginBonusWindow", root.transform, "Login bonus!");
+            bonus.gameObject.SetActive(true);
+            Button("LoginBonusClose", bonus.transform, null, bonus, "Close", "");
+            bonus.gameObject.SetActive(false);
+            Add<LoginBonus>(Obj("LoginBonus", root.transform), "window", bonus);
         }
 
         static void StageSelectScene()
@@ -147,6 +159,59 @@ namespace Player
             Set(manager, "starNumLabel", Label("StarNum", root.transform));
             Set(manager, "animator", Add<Animator>(root));
             Button("Back", root.transform, null, root, "Back", "");
+            Life();
+        }
+
+        /// <summary>The board: GameManager with its Block template, labels, camera and windows.</summary>
+        static void GameScene()
+        {
+            var camera = Add<Camera>(Obj("Camera"));
+            var ui = Obj("UI Root");
+            ui.transform.localScale = Vector3.one / 960f;
+            var root = Obj("GameManager", ui.transform);
+            var board = Obj("Board", root.transform);
+            var template = Obj("Block", board.transform, false);
+            var tile = Add<Block>(template, "animator", Add<Animator>(template),
+                "sprite", Add<NGUICustom.UISpriteCustom>(Obj("Sprite", template.transform), "spriteName", "block"),
+                "effectsprite", Add<NGUICustom.UISpriteCustom>(Obj("Effect", template.transform), "spriteName", "block_effect"));
+            var lockSprite = Add<NGUICustom.UISpriteCustom>(Obj("Lock", template.transform, false), "spriteName", "lock");
+            tile.lockobj = lockSprite;
+
+            var game = Add<GameManager>(root, "block", tile, "board", board.transform, "cam", camera,
+                "stageLabel", Label("StageLabel", root.transform), "timeLabel", Label("TimeLabel", root.transform), "stepLabel", Label("StepLabel", root.transform));
+
+            var life = Window("LifeWindow", root.transform, "Not enough lives. Watch a video for more?");
+            life.gameObject.SetActive(true);
+            var video = Button("Video", life.transform, null, root, "ShowVideo", "");
+            Button("LifeBack", life.transform, "StageSelect");
+            life.gameObject.SetActive(false);
+
+            var clear = Window("ClearWindow", root.transform, "", "", "");
+            clear.gameObject.SetActive(true);
+            var next = Button("Next", clear.transform, null, root, "Next", "");
+            Button("Replay", clear.transform, null, root, "Replay", "");
+            Button("ClearBack", clear.transform, null, root, "Back", "");
+            clear.gameObject.SetActive(false);
+            Button("Back", root.transform, null, root, "Back", "");
+
+            var tutorial = Obj("Tutorial", root.transform);
+            var panel = Window("TutorialPanel", tutorial.transform);
+            panel.gameObject.SetActive(true);
+            var pages = new[] { "Drag a tile onto another to swap them.", "The corner tiles are fixed.", "Put every colour back in order!" }
+                .Select((text, i) => Label("Page" + (i + 1), panel.transform, text).gameObject).ToList();
+            foreach (var page in pages) page.SetActive(false);
+            var tutorialNext = Button("TutorialNext", panel.transform, null, tutorial, "Next", "");
+            var tutorialBack = Button("TutorialBack", panel.transform, null, tutorial, "Back", "");
+            Button("TutorialClose", panel.transform, null, tutorial, "Close", "");
+            Add<TutorialWindow>(tutorial, "pageList", pages, "nextButton", tutorialNext, "backButton", tutorialBack,
+                "pageLabel", Label("PageLabel", panel.transform), "window", panel);
+            panel.gameObject.SetActive(false);
+
+            Set(game, "lifeWindow", life);
+            Set(game, "videoButton", video);
+            Set(game, "clearWindow", clear);
+            Set(game, "nextButton", next);
+            Set(game, "tutorialWindow", tutorial.GetComponent<TutorialWindow>());
             Life();
         }
 

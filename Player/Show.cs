@@ -43,14 +43,35 @@ namespace Player
                 if (child.gameObject.activeInHierarchy) Tree(sb, child.gameObject, depth + 1);
         }
 
-        static string Board()
+        static Block[] Blocks()
         {
-            return null;
+            return Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Block>()).Where(b => b != null).ToArray();
         }
 
+        /// <summary>The board as a grid of the tile number in each cell; fixed tiles are marked with *.</summary>
+        static string Board()
+        {
+            var blocks = Blocks();
+            if (blocks.Length == 0) return null;
+            var sb = new StringBuilder("Board:\n");
+            for (var y = 0; y <= blocks.Max(b => b.blockY); y++)
+            {
+                sb.Append(" ");
+                for (var x = 0; x <= blocks.Max(b => b.blockX); x++)
+                {
+                    var b = blocks.FirstOrDefault(k => k.blockX == x && k.blockY == y);
+                    sb.Append(b == null ? "   ." : (b.blockNum + (b.dontMove ? "*" : "")).PadLeft(4));
+                }
+                sb.Append("\n");
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Where the tile in cell (x, y) rests, in world space.</summary>
         public static Vector3 CellPosition(GameManager game, int x, int y)
         {
-            return Vector3.zero;
+            var b = Blocks().First(k => k.blockX == x && k.blockY == y);
+            return b.transform.position;
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using StandIn;
@@ -48,6 +50,38 @@ namespace Tests
             if (at < 0) return "";
             var end = output.IndexOf("\n> ", at + 7, StringComparison.Ordinal);
             return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+        }
+
+        /// <summary>The board printed by a `show`: the tile number in each cell.</summary>
+        public static int[][] Board(string shown)
+        {
+            var at = shown.IndexOf("Board:\n", StringComparison.Ordinal);
+            if (at < 0) return null;
+            return shown.Substring(at + 7).Split('\n').TakeWhile(l => l.StartsWith(" "))
+                .Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(t => int.Parse(t.TrimEnd('*'))).ToArray()).ToArray();
+        }
+
+        /// <summary>The drags that put a board in order, cell by cell.</summary>
+        public static string[] Solve(int[][] board)
+        {
+            var width = board[0].Length;
+            var cells = board.SelectMany(r => r).ToArray();
+            var drags = new List<string>();
+            for (var i = 0; i < cells.Length; i++)
+            {
+                if (cells[i] == i) continue;
+                var from = Array.IndexOf(cells, i);
+                drags.Add("drag " + (from % width) + " " + (from / width) + " " + (i % width) + " " + (i / width));
+                cells[from] = cells[i];
+                cells[i] = i;
+            }
+            return drags.ToArray();
+        }
+
+        /// <summary>A line of a `show` naming that object, such as `TimeLabel "0:12"`.</summary>
+        public static string Line(string shown, string name)
+        {
+            return shown.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + " ") || l == name);
         }
 
         public void Dispose()

@@ -57,6 +57,9 @@ namespace StandIn
             new Thread(Loop) { IsBackground = true }.Start();
         }
 
+        /// <summary>As when the date changes: every player's next GameLogIn is the day's first.</summary>
+        public void StartNewDay() { lock (gate) lastLogin.Clear(); }
+
         /// <summary>Every request received so far.</summary>
         public List<ServerRequest> Requests { get { lock (gate) return requests.ToList(); } }
 
@@ -121,6 +124,8 @@ namespace StandIn
                 case "User/Register":
                 {
                     var id = Guid.NewGuid().ToString("N");
+                    // Registering is the day's first visit: the login bonus starts on a later day.
+                    lastLogin[id] = DateTime.Now;
                     users[id] = new JsonObject { ["id"] = users.Count + 1, ["generateId"] = id, ["publicId"] = id.Substring(0, 8), ["language"] = Field(r, "language"), ["appVer"] = Field(r, "appVer"), ["model"] = Field(r, "model") };
                     return new JsonObject { ["user"] = users[id].DeepClone() };
                 }
