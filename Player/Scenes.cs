@@ -17,6 +17,7 @@ namespace Player
             SceneManager.Register("LevelSelect", LevelSelectScene);
             SceneManager.Register("StageSelect", StageSelectScene);
             SceneManager.Register("Game", GameScene);
+            SceneManager.Register("Ranking", RankingScene);
             SceneManager.Fallback = DemoScene;
         }
 
@@ -46,7 +47,7 @@ namespace Player
             manager.loadWindow = Window("LoadWindow", t, "Loading...");
 
             var exit = Add<ExitWindow>(Obj("ExitWindow", t));
-            var dialog = Window("ExitDialog", exit.transform, "Quit", "Do you want to quit the game?");
+            var dialog = Window("ExitDialog", exit.transform, "", "");
             Set(exit, "window", dialog);
             dialog.gameObject.SetActive(true);
             Button("ExitYes", dialog.transform, null, main, "EndGame", "");
@@ -143,6 +144,20 @@ namespace Player
             Button("LoginBonusClose", bonus.transform, null, bonus, "Close", "");
             bonus.gameObject.SetActive(false);
             Add<LoginBonus>(Obj("LoginBonus", root.transform), "window", bonus);
+            Button("RankingButton", root.transform, "Ranking");
+
+            var settings = Window("SettingWindow", root.transform);
+            settings.gameObject.SetActive(true);
+            var setting = Obj("Setting", settings.transform);
+            var buttons = new[] { "BGM", "SE", "Effect", "Notifiction", "Language" }
+                .Select(n => Button(n + "Button", setting.transform, null, setting, "Change" + n, "")).ToList();
+            Add<Setting>(setting, "bgnButton", Add<Animator>(buttons[0]), "seButton", Add<Animator>(buttons[1]),
+                "effectButton", Add<Animator>(buttons[2]), "bellButton", Add<Animator>(buttons[3]),
+                "languageButtonLabel", Add<UILabel>(buttons[4]), "notificationLabel", Label("NotificationLabel", setting.transform),
+                "languageLabel", Label("LanguageLabel", setting.transform));
+            Button("SettingClose", settings.transform, null, settings, "Close", "");
+            settings.gameObject.SetActive(false);
+            Button("SettingButton", root.transform, null, settings, "Open", "");
         }
 
         static void StageSelectScene()
@@ -213,6 +228,26 @@ namespace Player
             Set(game, "nextButton", next);
             Set(game, "tutorialWindow", tutorial.GetComponent<TutorialWindow>());
             Life();
+        }
+
+        /// <summary>The ranking: RankingManager with its row template, the name field and Back.</summary>
+        static void RankingScene()
+        {
+            var root = Obj("RankingManager");
+            var list = Obj("RankingList", root.transform);
+            list.transform.localPosition = new Vector3(0, 400, 0);
+            var row = Obj("RankingRow", list.transform, false);
+            var index = Add<RankingIndex>(row);
+            index.rank = Label("Rank", row.transform);
+            index.playerName = Label("PlayerName", row.transform);
+            index.point = Label("Point", row.transform);
+            index.date = Label("Date", row.transform);
+            Add<RankingManager>(root, "rankingbase", index, "userrank", Label("UserRank", root.transform), "userpoint", Label("UserPoint", root.transform),
+                "errorLabel", Label("ErrorLabel", root.transform, "Could not get the ranking."));
+            var name = Obj("NameField", root.transform);
+            Add<RankingNameInput>(name, "input", Add<UIInput>(Obj("NameInput", name.transform)));
+            Button("NameSubmit", name.transform, null, name, "Submit", "");
+            Button("Back", root.transform, "LevelSelect");
         }
 
         static void Life()

@@ -10,7 +10,7 @@ namespace Tests
 
         static string[] Play(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
-        static int[][] FirstBoard()
+        internal static int[][] FirstBoard()
         {
             using (var run = new PlayerRun())
                 return PlayerRun.Board(PlayerRun.Shown(run.Start(Play(ToStage1, new[] { "show" }))));

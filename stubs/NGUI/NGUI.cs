@@ -50,3 +50,8 @@ public class SpringPanel : MonoBehaviour
         transform.localPosition = next;
     }
 }
+
+public class UIInput : MonoBehaviour
+{
+    public string value = "";
+}
