@@ -18,6 +18,9 @@ namespace Player
             SceneManager.Register("StageSelect", StageSelectScene);
             SceneManager.Register("Game", GameScene);
             SceneManager.Register("Ranking", RankingScene);
+            SceneManager.Register("AdMainSample", () => AdDemo<AdMainSample>(2, View<AdMobMediationInterstitialView>("ca-app-pub-3940256099942544/1033173712"), View<AppLovinInterstitialView>("")));
+            SceneManager.Register("AppLovinSample", () => AdDemo<AppLovinSample>(5, View<ApplovinRewardedVideoView>(""), View<ApplovinRewardedVideoView>("")));
+            SceneManager.Register("AdCasualSample", () => AdDemo<AdCasualSample>(1, View<AdMobMediationBannerView>("ca-app-pub-3940256099942544/6300978111")));
             SceneManager.Fallback = DemoScene;
         }
 
@@ -118,6 +121,25 @@ namespace Player
             var video = Obj("AdVideo", ads);
             var adVideo = Add<AdVideo>(video);
             Set(adVideo, "adLancher", Launcher(video, 5, adVideo, View<AdMobRewardBasedVideoView>("ca-app-pub-3940256099942544/5224354917"), View<ApplovinRewardedVideoView>("")));
+        }
+
+        /// <summary>An ad demo: its launcher, the spinning image, the log, and Load and Show once the ad list is in.</summary>
+        static void AdDemo<T>(int spot, params AdViewBase[] views) where T : AdMainSample, new()
+        {
+            var root = Obj(typeof(T).Name);
+            var sample = Add<T>(root, "_image", Add<UnityEngine.UI.Image>(Obj("Image", root.transform)), "_log", Add<UnityEngine.UI.Text>(Obj("Log", root.transform)));
+            Set(sample, "_adLauncher", Launcher(root, spot, sample, views));
+            var buttons = Obj("Buttons", root.transform, false);
+            Button("Load", buttons.transform, null, root, "Load", "");
+            Button("Show", buttons.transform, null, root, "Show", "");
+            var failed = Label("AdListFailed", root.transform, "The ad list could not be loaded.");
+            failed.gameObject.SetActive(false);
+            var loaded = new UnityEngine.Events.UnityEvent();
+            loaded.AddListener(() => sample.SwitchActive(buttons));
+            var failedToLoad = new UnityEngine.Events.UnityEvent();
+            failedToLoad.AddListener(() => sample.SwitchActive(failed.gameObject));
+            Add<AdManagerListener>(Obj("AdManagerListener", root.transform), "_loaded", loaded, "_failedToLoad", failedToLoad,
+                "_show", new UnityEngine.Events.UnityEvent(), "_loadedDestroy", true);
         }
 
         static void StartScene()

@@ -18,7 +18,7 @@ namespace Player
             sb.AppendLine("Windows open: " + (windows.Count == 0 ? "none" : string.Join(", ", windows)));
             var board = Board();
             if (board != null) sb.Append(board);
-            sb.AppendLine("Ads on screen: " + (AdScreen.OnScreen.Count == 0 ? "none" : string.Join(", ", AdScreen.OnScreen)));
+            sb.AppendLine("Ads on screen: " + (!AdScreen.OnScreen.Any() ? "none" : string.Join(", ", AdScreen.OnScreen)));
             sb.AppendLine("Notifications: " + (Phone.Notifications.Count == 0 ? "none" : string.Join("; ", Phone.Notifications)));
             sb.AppendLine("Opened URLs: " + (Application.OpenedUrls.Count == 0 ? "none" : string.Join(" ", Application.OpenedUrls)));
             sb.AppendLine("Analytics: " + string.Join("; ", Firebase.Analytics.FirebaseAnalytics.Log.Concat(AppsFlyer.Log)));
@@ -34,10 +34,12 @@ namespace Player
                 else if (c is UISprite s) parts.Append(" sprite=" + s.spriteName + " color=" + s.color);
                 else if (c is Animator a && a.LastTrigger != null) parts.Append(" animator=" + a.LastTrigger);
                 else if (c is AudioSource au && au.isPlaying) parts.Append(" playing");
-                else if (c is UnityEngine.UI.Text t) parts.Append(" \"" + t.text + "\"");
+                else if (c is UnityEngine.UI.Text t) parts.Append(" \"" + t.text.Replace("\n", "\\n") + "\"");
             }
             var p = go.transform.localPosition;
             var at = p == Vector3.zero ? "" : " at (" + p.x.ToString("0") + "," + p.y.ToString("0") + ")";
+            var r = go.transform.localRotation;
+            if (r.z != 0) at += " turned " + (System.Math.Atan2(2 * r.w * r.z, 1 - 2 * r.z * r.z) * 180 / System.Math.PI).ToString("0") + "°";
             sb.AppendLine(new string(' ', depth * 2) + go.name + at + parts);
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeInHierarchy) Tree(sb, child.gameObject, depth + 1);

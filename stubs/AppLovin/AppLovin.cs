@@ -61,9 +61,13 @@ public class AppLovin
 /// <summary>What the ad stand-ins have on screen, and what they were told (printed by `show`).</summary>
 public static class AdScreen
 {
-    public static readonly List<string> OnScreen = new List<string>();
+    static readonly List<KeyValuePair<object, string>> screen = new List<KeyValuePair<object, string>>();
     public static readonly List<string> Log = new List<string>();
+    public static IEnumerable<string> OnScreen { get { return screen.ConvertAll(s => s.Value); } }
     public static void Record(string network, string what) { Log.Add(network + " " + what); System.Console.WriteLine("[Ad] " + network + " " + what); }
-    public static void Show(string ad) { OnScreen.Add(ad); Record(ad, "shown"); }
-    public static void Hide(string ad) { if (OnScreen.Remove(ad)) Record(ad, "closed"); }
+    public static void Show(string ad, object key = null) { screen.Add(new KeyValuePair<object, string>(key ?? ad, ad)); Record(ad, "shown"); }
+    public static void Hide(string ad, object key = null)
+    {
+        if (screen.RemoveAll(s => Equals(s.Key, key ?? ad)) > 0) Record(ad, "closed");
+    }
 }

@@ -39,9 +39,9 @@ namespace GoogleMobileAds.Api
             AdScreen.Record(Name, "load");
             Engine.Later(() => { loaded = true; if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); });
         }
-        protected void Opening() { AdScreen.Show(Name); if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty); }
-        protected void Closed() { AdScreen.Hide(Name); if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); }
-        public void Destroy() { loaded = false; AdScreen.Hide(Name); }
+        protected void Opening() { AdScreen.Show(Name, this); if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty); }
+        protected void Closed() { AdScreen.Hide(Name, this); if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); }
+        public void Destroy() { loaded = false; AdScreen.Hide(Name, this); }
     }
 
     public class BannerView : AdBase
@@ -51,7 +51,7 @@ namespace GoogleMobileAds.Api
         protected override string Name { get { return "AdMob banner (" + position + ")"; } }
         public void LoadAd(AdRequest request) { Load(); }
         public void Show() { if (loaded) Opening(); }
-        public void Hide() { AdScreen.Hide(Name); }
+        public void Hide() { AdScreen.Hide(Name, this); }
     }
 
     public class InterstitialAd : AdBase

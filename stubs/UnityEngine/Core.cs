@@ -72,7 +72,6 @@ namespace UnityEngine
             var p = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(p.x, p.y, p.z);
         }
-        public Vector3 eulerAnglesZ { get { return new Vector3(0, 0, (float)(Math.Atan2(2 * (w * z + x * y), 1 - 2 * (y * y + z * z)) * 180 / Math.PI)); } }
     }
 
     public struct Color
