@@ -180,6 +180,23 @@ namespace Player
             Button("SettingClose", settings.transform, null, settings, "Close", "");
             settings.gameObject.SetActive(false);
             Button("SettingButton", root.transform, null, settings, "Open", "");
+
+            var shop = Window("ShopWindow", root.transform);
+            shop.gameObject.SetActive(true);
+            var shopManager = Obj("PurchaseShopManager", shop.transform);
+            var manager = Add<PurchaseShopManager>(shopManager, "messageLabel", Label("ShopMessage", shop.transform));
+            var items = new List<PurchaseShop>();
+            for (var i = 1; i <= System.Enum.GetValues(typeof(PurchaseShopManager.BillingProductId)).Length; i++)
+            {
+                var item = Button("ShopItem" + i, shopManager.transform, null);
+                items.Add(Add<PurchaseShop>(item, "purchaseShopManager", manager, "getNumText", Label("Lives", item.transform),
+                    "bonusNumText", Label("Bonus", item.transform), "iamge", Sprite("Image", item.transform, "shop_life"), "priceNumText", Label("Price", item.transform)));
+                item.GetComponent<TouchMessage>().sendObjects.Add(new TouchMessage.SendObject(item, "PurchaseButton", ""));
+            }
+            Set(manager, "shopList", items);
+            Button("ShopClose", shop.transform, null, shop, "Close", "");
+            shop.gameObject.SetActive(false);
+            Button("ShopButton", root.transform, null, shop, "Open", "");
         }
 
         static void StageSelectScene()

@@ -8,8 +8,22 @@ using Xunit;
 
 namespace Tests
 {
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public class EngineCollection { }
+
+    /// <summary>Tests that run the stand-in engine in this process: one at a time.</summary>
+    [Collection("Engine")]
     public class RuleTests
     {
+        /// <summary>This process's network and save folder, for the tests that run the engine here.</summary>
+        internal static StandInServer InProcess()
+        {
+            var server = new StandInServer { Print = false };
+            Environment.SetEnvironmentVariable("UNITY_NETWORK", server.BaseAddress);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gp-rules-" + Guid.NewGuid().ToString("N")));
+            return server;
+        }
+
         [Theory]
         [InlineData("1.0.0", "1.0.0", 0)]
         [InlineData("1.10", "1.9", 1)]
@@ -26,10 +40,8 @@ namespace Tests
         [Fact]
         public void AdManager_Judge_picks_by_spot_language_and_share()
         {
-            using (var server = new StandInServer { Print = false })
+            using (var server = InProcess())
             {
-                Environment.SetEnvironmentVariable("UNITY_NETWORK", server.BaseAddress);
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gp-rules-" + Guid.NewGuid().ToString("N")));
                 server.Data["adList"] = System.Text.Json.Nodes.JsonNode.Parse(@"[
                     { ""id"": 1, ""spot"": 7, ""type"": 0, ""active"": true, ""percent"": 30, ""language"": """" },
                     { ""id"": 2, ""spot"": 7, ""type"": 1, ""active"": true, ""percent"": 100, ""language"": """" },

@@ -21,14 +21,14 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type) { storeSpecificId = id; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { storeSpecificId = id; this.type = type; }
         public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition) { this.definition = definition; }
+        public Product(ProductDefinition definition) { this.definition = definition; }
         public ProductDefinition definition { get; private set; }
         public bool hasReceipt { get { return receipt != null; } }
         public string receipt { get; internal set; }
@@ -43,7 +43,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+        public PurchaseEventArgs(Product product) { purchasedProduct = product; }
         public Product purchasedProduct { get; private set; }
     }
 
