@@ -18,6 +18,7 @@ namespace Player
             SceneManager.Register("StageSelect", StageSelectScene);
             SceneManager.Register("Game", GameScene);
             SceneManager.Register("Ranking", RankingScene);
+            SceneManager.Register("IncentiveSample", IncentiveScene);
             SceneManager.Register("AdMainSample", () => AdDemo<AdMainSample>(2, View<AdMobMediationInterstitialView>("ca-app-pub-3940256099942544/1033173712"), View<AppLovinInterstitialView>("")));
             SceneManager.Register("AppLovinSample", () => AdDemo<AppLovinSample>(5, View<ApplovinRewardedVideoView>(""), View<ApplovinRewardedVideoView>("")));
             SceneManager.Register("AdCasualSample", () => AdDemo<AdCasualSample>(1, View<AdMobMediationBannerView>("ca-app-pub-3940256099942544/6300978111")));
@@ -140,6 +141,20 @@ namespace Player
             failedToLoad.AddListener(() => sample.SwitchActive(failed.gameObject));
             Add<AdManagerListener>(Obj("AdManagerListener", root.transform), "_loaded", loaded, "_failedToLoad", failedToLoad,
                 "_show", new UnityEngine.Events.UnityEvent(), "_loadedDestroy", true);
+        }
+
+        /// <summary>The incentive demo: IncentiveSample judging spot 1, with its window told the result.</summary>
+        static void IncentiveScene()
+        {
+            var root = Obj("IncentiveSample");
+            var windowObject = Obj("IncentiveWindow", root.transform);
+            var panel = Window("IncentivePanel", windowObject.transform, "", "");
+            panel.gameObject.SetActive(true);
+            var yes = Button("IncentiveYes", panel.transform, null, windowObject, "Yes", "");
+            var no = Button("IncentiveNo", panel.transform, null, windowObject, "No", "");
+            panel.gameObject.SetActive(false);
+            var window = Add<JALNEDOR.IncentiveWindow>(windowObject, "window", panel, "okLabel", Add<UILabel>(yes), "ngLabel", Add<UILabel>(no));
+            Add<IncentiveSample>(root, "_spot", 1, "_incentiveEventList", new[] { window });
         }
 
         static void StartScene()

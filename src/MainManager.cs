@@ -141,7 +141,8 @@ public class MainManager : MonoBehaviour
         AppsFlyer.setAppID("com.obveza.gradationpuzzle");
         AppsFlyer.init("YOUR_APPSFLYER_DEV_KEY", "AppsFlyerTrackerCallbacks");
         AdManager.Initialize();
-        _incentive = new Incentive(IncentiveCallback);
+        Incentive.SetDefaultIncentive(IncentiveCallback);
+        _incentive = Incentive.DefaultIncentive;
     }
 
     void Start()

@@ -15,6 +15,8 @@ namespace Tests
     {
         public readonly StandInServer Server = new StandInServer { Print = false };
         public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "gp-test-" + Guid.NewGuid().ToString("N"), "files");
+        /// <summary>What the last run wrote to standard error (Debug.Log).</summary>
+        public string Log = "";
         /// <summary>A network address to use instead of the server (a server that is down).</summary>
         public string Network;
 
@@ -37,7 +39,7 @@ namespace Tests
                 process.StandardInput.Close();
                 var output = process.StandardOutput.ReadToEnd();
                 if (!process.WaitForExit(120000)) process.Kill();
-                error.Wait();
+                Log = error.Result;
                 return output;
             }
         }

@@ -17,7 +17,7 @@ namespace StandIn
 {
     public class ServerRequest
     {
-        public string Method, Path;
+        public string Method, Path, Answer;
         public Dictionary<string, string> Form = new Dictionary<string, string>();
         public Dictionary<string, string> Headers = new Dictionary<string, string>();
         public override string ToString()
@@ -96,7 +96,7 @@ namespace StandIn
                 catch (Exception e) { answer = new JsonObject { ["error"] = e.Message }; }
                 if (answer == null) { status = 404; answer = new JsonObject { ["error"] = "not found" }; }
                 answer["serverDateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                body = answer.ToJsonString();
+                body = request.Answer = answer.ToJsonString();
             }
             var bytes = Encoding.UTF8.GetBytes(body);
             context.Response.StatusCode = status;
