@@ -115,9 +115,17 @@ namespace Player
             foreach (var c in go.GetComponents<Component>())
             {
                 var f = Build.Field(c.GetType(), field);
-                if (f == null) continue;
-                f.SetValue(c, Build.Convert(f.FieldType.IsArray || f.FieldType.IsGenericType ? (object)value.Split(',') : value, f.FieldType));
-                return;
+                if (f != null)
+                {
+                    f.SetValue(c, Build.Convert(f.FieldType.IsArray || f.FieldType.IsGenericType ? (object)value.Split(',') : value, f.FieldType));
+                    return;
+                }
+                var p = c.GetType().GetProperty(field);
+                if (p != null && p.CanWrite && p.DeclaringType.Assembly != typeof(Component).Assembly || p != null && c is UnityEngine.UI.Dropdown)
+                {
+                    p.SetValue(c, Build.Convert(value, p.PropertyType));
+                    return;
+                }
             }
             throw new ArgumentException(go.name + " has no field " + field);
         }

@@ -19,6 +19,9 @@ namespace Player
             SceneManager.Register("Game", GameScene);
             SceneManager.Register("Ranking", RankingScene);
             SceneManager.Register("IncentiveSample", IncentiveScene);
+            SceneManager.Register("ContactManagerUGUISample", ContactScene);
+            SceneManager.Register("DemoCameraAspect", () => Add<DemoCameraAspect>(Obj("DemoCameraAspect"), "camera", Add<Camera>(Obj("Camera"))));
+            SceneManager.Register("AdjustAspect", () => Add<JALNEDOR.AdjustAspect>(Obj("AdjustAspect"), "target", Add<Camera>(Obj("Camera"))));
             SceneManager.Register("AdMainSample", () => AdDemo<AdMainSample>(2, View<AdMobMediationInterstitialView>("ca-app-pub-3940256099942544/1033173712"), View<AppLovinInterstitialView>("")));
             SceneManager.Register("AppLovinSample", () => AdDemo<AppLovinSample>(5, View<ApplovinRewardedVideoView>(""), View<ApplovinRewardedVideoView>("")));
             SceneManager.Register("AdCasualSample", () => AdDemo<AdCasualSample>(1, View<AdMobMediationBannerView>("ca-app-pub-3940256099942544/6300978111")));
@@ -155,6 +158,18 @@ namespace Player
             panel.gameObject.SetActive(false);
             var window = Add<JALNEDOR.IncentiveWindow>(windowObject, "window", panel, "okLabel", Add<UILabel>(yes), "ngLabel", Add<UILabel>(no));
             Add<IncentiveSample>(root, "_spot", 1, "_incentiveEventList", new[] { window });
+        }
+
+        /// <summary>The contact form demo: category dropdown, mail field, texts, and its buttons.</summary>
+        static void ContactScene()
+        {
+            var root = Obj("ContactManagerUGUISample");
+            System.Func<string, UnityEngine.UI.Text> text = n => Add<UnityEngine.UI.Text>(Obj(n, root.transform));
+            var dropdown = Add<UnityEngine.UI.Dropdown>(Obj("Dropdown", root.transform), "captionText", text("Caption"));
+            Add<ContactManagerUGUISample>(root, "_dropdown", dropdown, "_gmailInputField", Add<UnityEngine.UI.InputField>(Obj("MailInput", root.transform)),
+                "_titleText", text("Title"), "_descriptionText", text("Description"), "_exampleMailAddressText", text("Example"), "_errorText", text("Error"));
+            Button("Send", root.transform, null, root, "OpenMailer", "");
+            Button("ChangeCategory", root.transform, null, root, "ChangeDropDown", "");
         }
 
         static void StartScene()

@@ -34,6 +34,9 @@ namespace Player
                 else if (c is UISprite s) parts.Append(" sprite=" + s.spriteName + " color=" + s.color);
                 else if (c is Animator a && a.LastTrigger != null) parts.Append(" animator=" + a.LastTrigger);
                 else if (c is AudioSource au && au.isPlaying) parts.Append(" playing");
+                else if (c is Camera cam) parts.Append(" rect=" + cam.rect);
+                else if (c is UnityEngine.UI.InputField input) parts.Append(" \"" + input.text + "\"");
+                else if (c is UIInput uiInput) parts.Append(" \"" + uiInput.value + "\"");
                 else if (c is UnityEngine.UI.Text t) parts.Append(" \"" + t.text.Replace("\n", "\\n") + "\"");
             }
             var p = go.transform.localPosition;

@@ -20,7 +20,7 @@ public class Utility: Singleton<Utility>
     /// 広告ID
     /// </summary>
     /// <value>広告ID</value>
-    public static string AdvertisingId { get { return Cross.Android.UserData.DeviceModel; } }
+    public static string AdvertisingId { get { return Cross.Android.UserData.AdvertisingId; } }
 	
 	/// <summary>
     /// ユーザー独自生成ID

@@ -149,8 +149,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        /// <summary>The phone's screen size (1080 x 1920 unless set).</summary>
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }

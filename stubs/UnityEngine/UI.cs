@@ -28,6 +28,16 @@ namespace UnityEngine.UI
 
         public Text captionText;
         public List<OptionData> options = new List<OptionData>();
-        public int value;
+        int _value;
+        /// <summary>The chosen option; setting it shows the option's text in the caption.</summary>
+        public int value
+        {
+            get { return _value; }
+            set
+            {
+                _value = value;
+                if (captionText != null && value >= 0 && value < options.Count) captionText.text = options[value].text;
+            }
+        }
     }
 }
