@@ -67,13 +67,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Leaving_mid_stage_keeps_the_board_and_coming_back_charges_nothing()
+        public void The_tutorial_opens_once_and_leaving_mid_stage_keeps_the_board_without_a_new_charge()
         {
             using (var run = new PlayerRun())
             {
-                var output = run.Start(Play(ToStage1, new[] { "drag 1 0 2 0", "wait 2", "show", "tap Back", "tap Stage(Clone)[1]", "show" }));
-                var left = PlayerRun.Shown(output, 1);
-                var back = PlayerRun.Shown(output, 2);
+                var output = run.Start("tap Level1", "tap Stage(Clone)[1]", "show", "tap TutorialClose", "drag 1 0 2 0", "wait 2", "show", "tap Back", "tap Stage(Clone)[1]", "show");
+                Assert.Contains("Windows open: TutorialPanel", PlayerRun.Shown(output, 1));
+                var left = PlayerRun.Shown(output, 2);
+                var back = PlayerRun.Shown(output, 3);
+                Assert.DoesNotContain("TutorialPanel", back.Split('\n').Single(l => l.StartsWith("Windows open:")));
                 Assert.Equal(PlayerRun.Board(left), PlayerRun.Board(back));
                 Assert.Contains("StepLabel \"1\"", back);
                 Assert.Equal(PlayerRun.Line(left, "LifeLabel"), PlayerRun.Line(back, "LifeLabel"));
