@@ -121,7 +121,7 @@ namespace Player
                     return;
                 }
                 var p = c.GetType().GetProperty(field);
-                if (p != null && p.CanWrite && p.DeclaringType.Assembly != typeof(Component).Assembly || p != null && c is UnityEngine.UI.Dropdown)
+                if (p != null && p.CanWrite)
                 {
                     p.SetValue(c, Build.Convert(value, p.PropertyType));
                     return;

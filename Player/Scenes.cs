@@ -56,29 +56,23 @@ namespace Player
             var exit = Add<ExitWindow>(Obj("ExitWindow", t));
             var dialog = Window("ExitDialog", exit.transform, "", "");
             Set(exit, "window", dialog);
-            dialog.gameObject.SetActive(true);
             Button("ExitYes", dialog.transform, null, main, "EndGame", "");
             Button("ExitNo", dialog.transform, null, dialog, "Close", "");
-            dialog.gameObject.SetActive(false);
             manager.exitWindow = exit;
 
             var evaluationObject = Obj("EvaluationWindow", t);
             var review = Window("ReviewWindow", evaluationObject.transform, "", "", "");
-            review.gameObject.SetActive(true);
             var yes = Button("ReviewYes", review.transform, null, evaluationObject, "Yes", "");
             var later = Button("ReviewLater", review.transform, null, evaluationObject, "Later", "");
-            review.gameObject.SetActive(false);
             var evaluation = Add<EvaluationWindow>(evaluationObject, "window", review, "yesLabel", Add<UILabel>(yes), "laterLabel", Add<UILabel>(later));
             manager.evaluation = evaluation;
 
             var general = Add<GeneralController>(Obj("GeneralController", t), "exitWindow", exit, "evaluationWindow", evaluation);
             var update = Window("UpdateWindow", general.transform);
-            update.gameObject.SetActive(true);
             general.titleLabel = Label("UpdateTitle", update.transform);
             general.textLabel = Label("UpdateText", update.transform);
             general.yesButton = Button("UpdateYes", update.transform, null, main, "OpenGooglePlay", "", update, "Close", "");
             general.lateButton = Button("UpdateLater", update.transform, null, update, "Close", "");
-            update.gameObject.SetActive(false);
             general.updatewindow = update;
 
             Ads(t, manager);
@@ -152,10 +146,8 @@ namespace Player
             var root = Obj("IncentiveSample");
             var windowObject = Obj("IncentiveWindow", root.transform);
             var panel = Window("IncentivePanel", windowObject.transform, "", "");
-            panel.gameObject.SetActive(true);
             var yes = Button("IncentiveYes", panel.transform, null, windowObject, "Yes", "");
             var no = Button("IncentiveNo", panel.transform, null, windowObject, "No", "");
-            panel.gameObject.SetActive(false);
             var window = Add<JALNEDOR.IncentiveWindow>(windowObject, "window", panel, "okLabel", Add<UILabel>(yes), "ngLabel", Add<UILabel>(no));
             Add<IncentiveSample>(root, "_spot", 1, "_incentiveEventList", new[] { window });
         }
@@ -192,14 +184,11 @@ namespace Player
             Set(select, "levels", levels);
             Life();
             var bonus = Window("LoginBonusWindow", root.transform, "Login bonus!");
-            bonus.gameObject.SetActive(true);
             Button("LoginBonusClose", bonus.transform, null, bonus, "Close", "");
-            bonus.gameObject.SetActive(false);
             Add<LoginBonus>(Obj("LoginBonus", root.transform), "window", bonus);
             Button("RankingButton", root.transform, "Ranking");
 
             var settings = Window("SettingWindow", root.transform);
-            settings.gameObject.SetActive(true);
             var setting = Obj("Setting", settings.transform);
             var buttons = new[] { "BGM", "SE", "Effect", "Notifiction", "Language" }
                 .Select(n => Button(n + "Button", setting.transform, null, setting, "Change" + n, "")).ToList();
@@ -208,11 +197,9 @@ namespace Player
                 "languageButtonLabel", Add<UILabel>(buttons[4]), "notificationLabel", Label("NotificationLabel", setting.transform),
                 "languageLabel", Label("LanguageLabel", setting.transform));
             Button("SettingClose", settings.transform, null, settings, "Close", "");
-            settings.gameObject.SetActive(false);
             Button("SettingButton", root.transform, null, settings, "Open", "");
 
             var shop = Window("ShopWindow", root.transform);
-            shop.gameObject.SetActive(true);
             var shopManager = Obj("PurchaseShopManager", shop.transform);
             var manager = Add<PurchaseShopManager>(shopManager, "messageLabel", Label("ShopMessage", shop.transform));
             var items = new List<PurchaseShop>();
@@ -225,7 +212,6 @@ namespace Player
             }
             Set(manager, "shopList", items);
             Button("ShopClose", shop.transform, null, shop, "Close", "");
-            shop.gameObject.SetActive(false);
             Button("ShopButton", root.transform, null, shop, "Open", "");
         }
 
@@ -265,22 +251,17 @@ namespace Player
                 "stageLabel", Label("StageLabel", root.transform), "timeLabel", Label("TimeLabel", root.transform), "stepLabel", Label("StepLabel", root.transform));
 
             var life = Window("LifeWindow", root.transform, "Not enough lives. Watch a video for more?");
-            life.gameObject.SetActive(true);
             var video = Button("Video", life.transform, null, root, "ShowVideo", "");
             Button("LifeBack", life.transform, "StageSelect");
-            life.gameObject.SetActive(false);
 
             var clear = Window("ClearWindow", root.transform, "", "", "");
-            clear.gameObject.SetActive(true);
             var next = Button("Next", clear.transform, null, root, "Next", "");
             Button("Replay", clear.transform, null, root, "Replay", "");
             Button("ClearBack", clear.transform, null, root, "Back", "");
-            clear.gameObject.SetActive(false);
             Button("Back", root.transform, null, root, "Back", "");
 
             var tutorial = Obj("Tutorial", root.transform);
             var panel = Window("TutorialPanel", tutorial.transform);
-            panel.gameObject.SetActive(true);
             var pages = new[] { "Drag a tile onto another to swap them.", "The corner tiles are fixed.", "Put every colour back in order!" }
                 .Select((text, i) => Label("Page" + (i + 1), panel.transform, text).gameObject).ToList();
             foreach (var page in pages) page.SetActive(false);
@@ -289,7 +270,6 @@ namespace Player
             Button("TutorialClose", panel.transform, null, tutorial, "Close", "");
             Add<TutorialWindow>(tutorial, "pageList", pages, "nextButton", tutorialNext, "backButton", tutorialBack,
                 "pageLabel", Label("PageLabel", panel.transform), "window", panel);
-            panel.gameObject.SetActive(false);
 
             Set(game, "lifeWindow", life);
             Set(game, "videoButton", video);

@@ -59,10 +59,11 @@ namespace Player
             var blocks = Blocks();
             if (blocks.Length == 0) return null;
             var sb = new StringBuilder("Board:\n");
-            for (var y = 0; y <= blocks.Max(b => b.blockY); y++)
+            int width = blocks.Max(b => b.blockX), height = blocks.Max(b => b.blockY);
+            for (var y = 0; y <= height; y++)
             {
                 sb.Append(" ");
-                for (var x = 0; x <= blocks.Max(b => b.blockX); x++)
+                for (var x = 0; x <= width; x++)
                 {
                     var b = blocks.FirstOrDefault(k => k.blockX == x && k.blockY == y);
                     sb.Append(b == null ? "   ." : (b.blockNum + (b.dontMove ? "*" : "")).PadLeft(4));
