@@ -115,7 +115,7 @@ namespace Player
             foreach (var c in go.GetComponents<Component>())
             {
                 var f = Build.Field(c.GetType(), field);
-                if (f != null)
+                if (f != null && !f.IsStatic && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                 {
                     f.SetValue(c, Build.Convert(f.FieldType.IsArray || f.FieldType.IsGenericType ? (object)value.Split(',') : value, f.FieldType));
                     return;

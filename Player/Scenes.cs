@@ -126,7 +126,7 @@ namespace Player
         {
             var root = Obj(typeof(T).Name);
             var sample = Add<T>(root, "_image", Add<UnityEngine.UI.Image>(Obj("Image", root.transform)), "_log", Add<UnityEngine.UI.Text>(Obj("Log", root.transform)));
-            Set(sample, "_adLauncher", Launcher(root, spot, sample, views));
+            Set(sample, "_adLauncher", Add<AdLauncher>(root, "_spot", spot, "_adViewList", views));
             var buttons = Obj("Buttons", root.transform, false);
             Button("Load", buttons.transform, null, root, "Load", "");
             Button("Show", buttons.transform, null, root, "Show", "");
@@ -206,7 +206,7 @@ namespace Player
             for (var i = 1; i <= System.Enum.GetValues(typeof(PurchaseShopManager.BillingProductId)).Length; i++)
             {
                 var item = Button("ShopItem" + i, shopManager.transform, null);
-                items.Add(Add<PurchaseShop>(item, "purchaseShopManager", manager, "getNumText", Label("Lives", item.transform),
+                items.Add(Add<PurchaseShop>(item, "purchaseShopManager", manager, "billingProductId", (PurchaseShopManager.BillingProductId)(i - 1), "getNumText", Label("Lives", item.transform),
                     "bonusNumText", Label("Bonus", item.transform), "iamge", Sprite("Image", item.transform, "shop_life"), "priceNumText", Label("Price", item.transform)));
                 item.GetComponent<TouchMessage>().sendObjects.Add(new TouchMessage.SendObject(item, "PurchaseButton", ""));
             }

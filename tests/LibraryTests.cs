@@ -44,6 +44,18 @@ namespace Tests
         }
 
         [Fact]
+        public void Set_reaches_the_demo_field_and_a_second_account_signs_up_under_it()
+        {
+            using (var run = new PlayerRun())
+            {
+                run.Start("scene AccountSample", "send AccountSample SignUp", "set AccountSample _name bob", "send AccountSample SignUp");
+                var signUps = run.Server.Requests.Where(r => r.Path.EndsWith("/Account/SignUp")).ToList();
+                Assert.Equal(new[] { "name", "bob" }, signUps.Select(r => r.Form["name"]));
+                Assert.Contains("\"login\":true", signUps[1].Answer);
+            }
+        }
+
+        [Fact]
         public void The_incentive_window_is_told_its_judge_and_yes_makes_the_entry_its_last()
         {
             using (var run = new PlayerRun())
