@@ -58,6 +58,21 @@ namespace Tests
         }
 
         [Fact]
+        public void An_iOS_purchase_restores_then_reaches_the_store_and_ends_unpaid()
+        {
+            using (RuleTests.InProcess())
+            {
+                int successes = 0, failures = 0;
+                StandInStore.Log.Clear();
+                new JALNEDOR.Purchase4.iOS.Consumable.ProductBuyer("player", Life10, p => successes++, p => failures++);
+                Engine.Run(5);
+                Assert.Equal(new[] { "restore", "purchase " + Life10 }, StandInStore.Log);
+                Assert.Equal(0, successes);
+                Assert.Equal(1, failures);
+            }
+        }
+
+        [Fact]
         public void A_purchase_without_a_receipt_is_left_pending()
         {
             using (RuleTests.InProcess())

@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, legacy IStoreListener API) and the phone's
 // store behind it. Initialize answers OnInitialized with the configured products, none owned;
-// InitiatePurchase answers OnPurchaseFailed (unpaid). Only a test's own call to
+// InitiatePurchase answers OnPurchaseFailed (unpaid); Apple's restore finishes with nothing to give
+// back. Only a test's own call to
 // StandInStore.AnswerPurchasesForTest switches it to answer a purchase.
 using System;
 using System.Collections.Generic;
@@ -54,7 +55,17 @@ namespace UnityEngine.Purchasing
         void ConfirmPendingPurchase(Product product);
     }
 
-    public interface IExtensionProvider { }
+    public interface IStoreExtension { }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
 
     public interface IStoreListener
     {
@@ -91,7 +102,7 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>The phone's store: nothing is ever paid unless a test's own call says so.</summary>
-    public class StandInStore : IStoreController, IExtensionProvider
+    public class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
         static bool answerPurchases;
         public static readonly List<string> Log = new List<string>();
@@ -123,5 +134,15 @@ namespace UnityEngine.Purchasing
         }
 
         public void ConfirmPendingPurchase(Product product) { Log.Add("confirm " + product.definition.storeSpecificId); }
+
+        public T GetExtension<T>() where T : IStoreExtension { return this is T extension ? extension : default(T); }
+
+        /// <summary>Nothing was ever paid here, so the restore gives back no purchase and succeeds.</summary>
+        public void RestoreTransactions(Action<bool> callback)
+        {
+            Log.Add("restore");
+            Console.WriteLine("[Store] restore: nothing to give back");
+            Engine.Later(() => callback(true));
+        }
     }
 }

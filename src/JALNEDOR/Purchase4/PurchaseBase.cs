@@ -15,6 +15,7 @@ namespace JALNEDOR.Purchase4
     {
         private string _generateId = null;
         private IStoreController _storeController = null;
+        private IExtensionProvider _extensions = null;
         private Action<IPurchase> _success = null;
         private Action<IPurchase> _failure = null;
 
@@ -80,6 +81,7 @@ namespace JALNEDOR.Purchase4
             this.Log("OnInitialized");
 
             this._storeController = controller;
+            this._extensions = extensions;
 
             // Product is null if the store did not return the tracked id; the buyers start a
             // purchase in that case.
@@ -212,6 +214,7 @@ namespace JALNEDOR.Purchase4
 
         public virtual void Restore(Action<bool> result)
         {
+            this._extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result);
         }
 
         public virtual PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)

@@ -18,7 +18,7 @@ namespace JALNEDOR.Purchase4.iOS.Consumable
         {
             base.OnInitialized(controller, extensions);
             // Only a true result continues; on false nothing further happens and neither callback
-            // fires. The base Restore is empty and never calls back.
+            // fires.
             this.Restore(delegate (bool result) {
                 if (result)
                 {
