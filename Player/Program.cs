@@ -17,6 +17,8 @@ namespace Player
     {
         /// <summary>Frames run after a command, so that what it started can settle.</summary>
         const int SettleFrames = 60;
+        /// <summary>Where the Player's server keeps its players, for every save folder alike.</summary>
+        static readonly string StateFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".gradationpuzzle", "server.json");
 
         public static int Main(string[] args)
         {
@@ -24,8 +26,9 @@ namespace Player
             StandInServer server = null;
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_NETWORK")))
             {
-                server = new StandInServer();
+                server = new StandInServer(StateFile);
                 Environment.SetEnvironmentVariable("UNITY_NETWORK", server.BaseAddress);
+                Console.WriteLine("[Player] server state " + StateFile);
             }
             Console.WriteLine("[Player] network " + Environment.GetEnvironmentVariable("UNITY_NETWORK") + ", save folder " + Application.persistentDataPath);
             Scenes.Register();

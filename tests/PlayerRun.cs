@@ -19,6 +19,8 @@ namespace Tests
         public string Log = "";
         /// <summary>A network address to use instead of the server (a server that is down).</summary>
         public string Network;
+        /// <summary>The Player starts its own server, as `dotnet run --project Player` does, with its state file under this run's folder.</summary>
+        public bool OwnServer;
 
         /// <summary>Starts the program, types the commands, and answers what it printed.</summary>
         public string Start(params string[] commands)
@@ -31,7 +33,12 @@ namespace Tests
                 UseShellExecute = false,
             };
             info.Environment["UNITY_PERSISTENT_DATA_PATH"] = SaveFolder;
-            info.Environment["UNITY_NETWORK"] = Network ?? Server.BaseAddress;
+            if (OwnServer)
+            {
+                info.Environment.Remove("UNITY_NETWORK");
+                info.Environment["HOME"] = Directory.CreateDirectory(Path.GetDirectoryName(SaveFolder)).FullName;
+            }
+            else info.Environment["UNITY_NETWORK"] = Network ?? Server.BaseAddress;
             using (var process = Process.Start(info))
             {
                 var error = process.StandardError.ReadToEndAsync();

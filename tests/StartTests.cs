@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -23,15 +26,19 @@ namespace Tests
         }
 
         [Fact]
-        public void Second_start_logs_in_with_the_kept_id()
+        public void Second_start_meets_the_same_server_with_the_kept_player_and_no_second_bonus()
         {
-            using (var run = new PlayerRun())
+            using (var run = new PlayerRun { OwnServer = true })
             {
-                run.Start();
-                var id = run.Server.Requests.Single(r => r.Path.EndsWith("/User/Login")).Form["generateId"];
-                run.Start();
-                Assert.Single(run.Server.Requests, r => r.Path.EndsWith("/User/Register"));
-                Assert.Equal(2, run.Server.Requests.Count(r => r.Path.EndsWith("/User/Login") && r.Form["generateId"] == id));
+                run.Start("tap RankingButton", "set NameInput value Bob", "tap NameSubmit");
+                var id = (string)JsonNode.Parse(File.ReadAllText(Path.Combine(run.SaveFolder, "PlayerPrefs.json")))["JALNEDOR.User.GenerateId.Key"];
+                var output = run.Start("show", "tap RankingButton", "show");
+                var login = run.Log.Substring(run.Log.IndexOf("/User/Login\n", StringComparison.Ordinal));
+                Assert.StartsWith("/User/Login\ngenerateId:" + id, login);
+                Assert.Contains("Text:{\"user\":{\"id\":1,\"generateId\":\"" + id + "\"", login);
+                Assert.Contains("Text:{\"login_bonus\":false", run.Log);
+                Assert.Contains("Windows open: none", PlayerRun.Shown(output, 1));
+                Assert.Contains("PlayerName \"Bob\"", PlayerRun.Shown(output, 2));
             }
         }
 

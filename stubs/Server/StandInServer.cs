@@ -1,7 +1,8 @@
 // Stand-in for the game's server, which is not here: an HttpListener on 127.0.0.1 (a free port),
 // started in-process by the Player and the tests. It answers every path the scripts build with
 // JSON in the shapes of their *Json/*Dto classes, worked out from the request and its memory;
-// the fixed lists come from data.json. Purchases are never paid: Buy and CheckReceipt answer
+// the fixed lists come from data.json. Given a state file, it keeps what it learns (users, logins,
+// ranking, accounts, presents taken) there, read at the start and written on each change. Purchases are never paid: Buy and CheckReceipt answer
 // purchaseState false. It prints each request it gets.
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -31,12 +33,14 @@ namespace StandIn
         readonly HttpListener listener = new HttpListener();
         readonly object gate = new object();
         readonly List<ServerRequest> requests = new List<ServerRequest>();
-        readonly Dictionary<string, JsonObject> users = new Dictionary<string, JsonObject>();
-        readonly Dictionary<string, DateTime> lastLogin = new Dictionary<string, DateTime>();
-        readonly Dictionary<string, JsonObject> ranking = new Dictionary<string, JsonObject>();
-        readonly List<JsonObject> accounts = new List<JsonObject>();
-        readonly Dictionary<string, List<JsonNode>[]> presents = new Dictionary<string, List<JsonNode>[]>();
+        Dictionary<string, JsonObject> users = new Dictionary<string, JsonObject>();
+        Dictionary<string, DateTime> lastLogin = new Dictionary<string, DateTime>();
+        Dictionary<string, JsonObject> ranking = new Dictionary<string, JsonObject>();
+        List<JsonObject> accounts = new List<JsonObject>();
+        Dictionary<string, List<JsonNode>[]> presents = new Dictionary<string, List<JsonNode>[]>();
         int mediaId = 1000;
+        readonly string stateFile;
+        string savedState;
 
         /// <summary>The fixed lists (general, incentiveList, adList, presents, products, ranking); a test may change them.</summary>
         public JsonObject Data { get; private set; }
@@ -44,9 +48,21 @@ namespace StandIn
         /// <summary>Whether each request is printed to standard output.</summary>
         public bool Print = true;
 
-        public StandInServer()
+        /// <param name="stateFile">Where what the server learns is kept; null keeps it in memory only.</param>
+        public StandInServer(string stateFile = null)
         {
             Data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StandInServer.data.json"))).AsObject();
+            this.stateFile = stateFile;
+            if (stateFile != null && File.Exists(stateFile))
+            {
+                var state = JsonNode.Parse(savedState = File.ReadAllText(stateFile));
+                users = state["users"].Deserialize<Dictionary<string, JsonObject>>();
+                lastLogin = state["lastLogin"].Deserialize<Dictionary<string, DateTime>>();
+                ranking = state["ranking"].Deserialize<Dictionary<string, JsonObject>>();
+                accounts = state["accounts"].Deserialize<List<JsonObject>>();
+                presents = state["presents"].Deserialize<Dictionary<string, List<JsonNode>[]>>();
+                mediaId = (int)state["mediaId"];
+            }
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -58,7 +74,16 @@ namespace StandIn
         }
 
         /// <summary>As when the date changes: every player's next GameLogIn is the day's first.</summary>
-        public void StartNewDay() { lock (gate) lastLogin.Clear(); }
+        public void StartNewDay() { lock (gate) { lastLogin.Clear(); Save(); } }
+
+        void Save()
+        {
+            if (stateFile == null) return;
+            var state = JsonSerializer.Serialize(new { users, lastLogin, ranking, accounts, presents, mediaId }, new JsonSerializerOptions { WriteIndented = true });
+            if (state == savedState) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
+            File.WriteAllText(stateFile, savedState = state);
+        }
 
         /// <summary>Every request received so far.</summary>
         public List<ServerRequest> Requests { get { lock (gate) return requests.ToList(); } }
@@ -95,6 +120,7 @@ namespace StandIn
                 try { answer = Answer(request); }
                 catch (Exception e) { answer = new JsonObject { ["error"] = e.Message }; }
                 if (answer == null) { status = 404; answer = new JsonObject { ["error"] = "not found" }; }
+                Save();
                 answer["serverDateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 body = request.Answer = answer.ToJsonString();
             }
