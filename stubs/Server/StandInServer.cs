@@ -2,8 +2,9 @@
 // started in-process by the Player and the tests. It answers every path the scripts build with
 // JSON in the shapes of their *Json/*Dto classes, worked out from the request and its memory;
 // the fixed lists come from data.json. Given a state file, it keeps what it learns (users, logins,
-// ranking, accounts, presents taken) there, read at the start and written on each change. Purchases are never paid: Buy and CheckReceipt answer
-// purchaseState false. It prints each request it gets.
+// ranking, accounts, presents taken) there, read at the start and written on each change.
+// Purchases are never paid: Buy and CheckReceipt answer purchaseState false. It prints each
+// request it gets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,7 @@ namespace StandIn
         int mediaId = 1000;
         readonly string stateFile;
         string savedState;
+        static readonly JsonSerializerOptions Indented = new JsonSerializerOptions { WriteIndented = true };
 
         /// <summary>The fixed lists (general, incentiveList, adList, presents, products, ranking); a test may change them.</summary>
         public JsonObject Data { get; private set; }
@@ -79,7 +81,7 @@ namespace StandIn
         void Save()
         {
             if (stateFile == null) return;
-            var state = JsonSerializer.Serialize(new { users, lastLogin, ranking, accounts, presents, mediaId }, new JsonSerializerOptions { WriteIndented = true });
+            var state = JsonSerializer.Serialize(new { users, lastLogin, ranking, accounts, presents, mediaId }, Indented);
             if (state == savedState) return;
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
             File.WriteAllText(stateFile, savedState = state);

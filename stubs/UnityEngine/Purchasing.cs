@@ -1,8 +1,8 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, legacy IStoreListener API) and the phone's
 // store behind it. Initialize answers OnInitialized with the configured products, none owned;
 // InitiatePurchase answers OnPurchaseFailed (unpaid); Apple's restore finishes with nothing to give
-// back. Only a test's own call to
-// StandInStore.AnswerPurchasesForTest switches it to answer a purchase.
+// back. Only a test's own call to StandInStore.AnswerPurchasesForTest switches it to answer a
+// purchase.
 using System;
 using System.Collections.Generic;
 using System.Linq;
