@@ -16,7 +16,7 @@ public class AdInterstitial : AdEventBase
     AdLauncher adLauncher;
 
     /// <summary>
-    /// Set when a show starts. Only OnAdClosed and CloseAd clear it.
+    /// Set when a show starts. A refused load, OnAdFailedToLoad, OnAdClosed and CloseAd clear it.
     /// </summary>
     bool adPlay;
 
@@ -37,6 +37,10 @@ public class AdInterstitial : AdEventBase
             {
                 MainManager.instance.LoadWindowOpen();
             }
+            else
+            {
+                adPlay = false;
+            }
         }
     }
 
@@ -49,6 +53,7 @@ public class AdInterstitial : AdEventBase
     public override void OnAdFailedToLoad(params object[] args)
     {
         MainManager.instance.LoadWindowClose();
+        adPlay = false;
     }
     
     public override void OnAdOpening(params object[] args)

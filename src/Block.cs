@@ -108,6 +108,7 @@ public class Block : MonoBehaviour
     {
         if (!open)
         {
+            open = true;
             this.gameObject.SetActive(true);
             animator.SetTrigger("Open");
         }
@@ -145,7 +146,7 @@ public class Block : MonoBehaviour
     {
         if (!close2)
         {
-            close = true;
+            close2 = true;
             animator.SetTrigger("Close2");
         }
     }

@@ -50,5 +50,6 @@ public class Capture : MonoBehaviour
       filePath += ".jpg";
       File.WriteAllBytes( filePath, texture2D.EncodeToJPG() );
     }
+    Destroy( texture2D );
   }
 }

@@ -110,14 +110,18 @@ public class MainManager : MonoBehaviour
 
     Incentive _incentive;
     /// <summary>
-    /// InitInstance must run first: a duplicate manager destroys itself there, though the rest of
-    /// Awake still runs on it.
+    /// InitInstance must run first: a duplicate manager destroys itself there and does nothing
+    /// more.
     /// </summary>
     void Awake()
     {
         Application.targetFrameRate = 60;
 
         InitInstance();
+        if (instance != this)
+        {
+            return;
+        }
         GetSetting();
         Referrer referrer = new Referrer();
         // An empty GenerateId means the player has never registered; login and analytics wait for

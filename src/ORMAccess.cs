@@ -18,12 +18,11 @@ public class ORMAccess : MonoBehaviour {
     /// <summary>初期化</summary>
     void  Awake () {
 
-        //インスタンス化
-        instance = this;
-
         //既存のデータベースマネージャーインスタンスを浮かぶ
         if (!objCreated)
         {
+            //インスタンス化
+            instance = this;
             // Only the first instance is kept alive across scene loads. Later copies destroy their
             // own object.
             DontDestroyOnLoad(this.gameObject);
@@ -61,7 +60,7 @@ public class ORMAccess : MonoBehaviour {
 
     public List<User_Stage> GetUserStageList_All()
     {
-        string sql = " SELECT * FROM user_stage order by sort_no asc , level asc a";
+        string sql = " SELECT * FROM user_stage order by stage_id asc , level asc";
 
         //データの取り出し
         List<User_Stage> M_User_Stage = dbManager.Query<User_Stage>(sql);

@@ -18,12 +18,11 @@ public class ORMAccessMst : MonoBehaviour {
     /// <summary>初期化</summary>
     void Awake() {
 
-        //インスタンス化
-        instance = this;
-
         //既存のデータベースマネージャーインスタンスを浮かぶ
         if (!objCreated)
         {
+            //インスタンス化
+            instance = this;
             DontDestroyOnLoad(this.gameObject);
             objCreated = true;
         }
@@ -42,8 +41,10 @@ public class ORMAccessMst : MonoBehaviour {
             dbPath = Application.persistentDataPath.Replace("files", "DB");
             // The file name is the TextAsset's name plus ".bytes".
             string path = dbPath + "/" + database.name + FileUnit;
-            FileCopy(path, database.bytes);
-            PlayerPrefs.SetInt("DBVer", 5);
+            if (FileCopy(path, database.bytes))
+            {
+                PlayerPrefs.SetInt("DBVer", 5);
+            }
         }
 
 
@@ -108,21 +109,23 @@ public class ORMAccessMst : MonoBehaviour {
         return null;
     }
 
-    public void FileCopy(string path, byte[] bytes)
+    public bool FileCopy(string path, byte[] bytes)
     {
         try
         {
-            // FileMode.Create truncates an existing file. Errors are only logged, so the caller
-            // cannot tell that the copy failed.
+            // FileMode.Create truncates an existing file. A failed copy is logged and answered
+            // false, so the caller tries again on the next start.
             System.IO.FileStream file = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write);
             file.Write(bytes, 0, bytes.Length);
             file.Close();
+            return true;
 
         }
         catch (System.Exception e)
         {
             Debug.Log(e);
             Debug.Log("データベース読み込み失敗");
+            return false;
         }
     }
 }

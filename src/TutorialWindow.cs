@@ -32,7 +32,7 @@ public class TutorialWindow : MonoBehaviour
 
     void Next()
     {
-        if (pageNum < pageList.Count)
+        if (pageNum < pageList.Count - 1)
         {
             pageList[pageNum].SetActive(false);
             pageNum += 1;

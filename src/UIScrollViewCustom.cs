@@ -20,7 +20,7 @@ public class UIScrollViewCustom : UIScrollView
 		{
 			if (pageNum == 1)
 			{
-				if(transform.localPosition.x < -53)
+				if(transform.localPosition.x < -53 && pageMax > 1)
 					//2ページ目へ進む場合
 				{
 					SpringPanel.Begin (this.gameObject, new Vector3 (-453, 0, 0), 13);

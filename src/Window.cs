@@ -35,10 +35,9 @@ public class Window : MonoBehaviour
             if (animator)
             {
                 animator.SetTrigger("Open");
-                
-        open =true;
-        close=false;
             }
+            open =true;
+            close=false;
         }
     }
 
@@ -50,14 +49,13 @@ public class Window : MonoBehaviour
             if (animator)
             {
                 animator.SetTrigger("Close");
-
-                open = false;
-        close =true;
             }
             else
             {
                 window.SetActive(false);
             }
+            open = false;
+            close =true;
         }
     }
 }

@@ -35,6 +35,13 @@ namespace Tests
                 Assert.Equal("2", log.Form["action_state01"]);
                 Assert.Equal("-1", log.Form["category_type"]);
             }
+            using (var run = new PlayerRun())
+            {
+                run.Server.Data["adList"] = JsonNode.Parse(@"[{ ""id"": 2, ""spot"": 2, ""type"": 0, ""active"": true, ""percent"": 100, ""language"": """" }]");
+                var output = run.Start("set StageClearInterstitial _spot 9", "send StageClearInterstitial Show", "wait 2",
+                    "set StageClearInterstitial _spot 2", "send StageClearInterstitial Show", "wait 3");
+                Assert.Contains("[Ad] AdMob interstitial shown", output);
+            }
         }
 
         [Fact]

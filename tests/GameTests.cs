@@ -45,9 +45,12 @@ namespace Tests
         {
             using (var run = new PlayerRun())
             {
-                var output = run.Start(Play(ToStage1, new[] { "show", "drag 0 0 1 0", "drag 1 0 6 0", "drag 1 0 1 0", "show" }));
+                var output = run.Start(Play(ToStage1, new[] { "show", "drag 0 0 1 0", "drag 1 0 6 0", "drag 1 0 1 0", "show",
+                    "send Block(Clone)[2] SetClose2", "send Block(Clone)[2] SetClose", "show" }));
                 Assert.Equal(PlayerRun.Board(PlayerRun.Shown(output, 1)), PlayerRun.Board(PlayerRun.Shown(output, 2)));
                 Assert.Contains("StepLabel \"0\"", PlayerRun.Shown(output, 2));
+                var tile = PlayerRun.Shown(output, 3).Split('\n').Where(l => l.Trim().StartsWith("Block(Clone)")).ElementAt(1);
+                Assert.EndsWith("animator=Close", tile);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -84,6 +85,42 @@ namespace Tests
                 var logout = run.Server.Requests.Single(r => r.Path.EndsWith("/GameLogOut"));
                 Assert.Equal("0", logout.Form["clear_stage"]);
                 Assert.Equal("10", logout.Form["life"]);
+            }
+        }
+    }
+    [Collection("Engine")]
+    public class StartRuleTests
+    {
+        [Fact]
+        public void A_second_copy_of_the_persistent_objects_gives_way_to_the_first()
+        {
+            using (var server = RuleTests.InProcess())
+            {
+                try
+                {
+                    Engine.Build(Player.Scenes.Persistent);
+                    Engine.Run(30);
+                    var main = MainManager.instance;
+                    var user = ORMAccess.instance;
+                    var master = ORMAccessMst.instance;
+                    var before = server.Requests.Count;
+                    Engine.Build(Player.Scenes.Persistent);
+                    Engine.Run(30);
+                    Assert.Same(main, MainManager.instance);
+                    Assert.Same(user, ORMAccess.instance);
+                    Assert.Same(master, ORMAccessMst.instance);
+                    Assert.DoesNotContain(server.Requests.Skip(before), r => r.Path.Contains("/User/") || r.Path.EndsWith("/GameLogIn") || r.Path.EndsWith("/RegisterUser"));
+
+                    user.InsertUserStage(2, 1, StageSelectManager.ProgressType.Challenge, 1);
+                    user.InsertUserStage(1, 1, StageSelectManager.ProgressType.Challenge, 1);
+                    Assert.Equal(new[] { 1, 2 }, user.GetUserStageList_All().Select(s => s.stage_id));
+                    Assert.NotNull(master.GetMstStage(1));
+                }
+                finally
+                {
+                    foreach (var g in Engine.Objects) UnityEngine.Object.Destroy(g);
+                    Engine.Step();
+                }
             }
         }
     }
