@@ -1,5 +1,10 @@
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests
@@ -49,7 +54,28 @@ namespace Tests
         {
             using (var saved = new PlayerRun())
             using (var fresh = new PlayerRun { Network = "http://127.0.0.1:9" })
+            using (var broken = new PlayerRun())
+            using (var listener = new HttpListener())
             {
+                var port = new TcpListener(IPAddress.Loopback, 0);
+                port.Start();
+                broken.Network = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+                port.Stop();
+                listener.Prefixes.Add(broken.Network + "/");
+                listener.Start();
+                Task.Run(() =>
+                {
+                    var page = Encoding.UTF8.GetBytes("<html>Service Unavailable</html>");
+                    for (;;)
+                    {
+                        var context = listener.GetContext();
+                        context.Response.OutputStream.Write(page, 0, page.Length);
+                        context.Response.Close();
+                    }
+                });
+                Assert.Contains("Ads on screen: AdMob banner (Bottom)", PlayerRun.Shown(broken.Start("wait 3", "show")));
+                Assert.DoesNotContain("AdManager.LastData", File.ReadAllText(Path.Combine(broken.SaveFolder, "PlayerPrefs.json")));
+
                 saved.Server.Data["adList"] = JsonNode.Parse(@"[{ ""id"": 2, ""spot"": 2, ""type"": 0, ""active"": true, ""percent"": 100, ""language"": """" }]");
                 saved.Start();
                 saved.Network = "http://127.0.0.1:9";

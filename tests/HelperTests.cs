@@ -29,13 +29,16 @@ namespace Tests
             {
                 var output = run.Start("scene ContactManagerUGUISample", "show", "tap Send", "show", "wait 2", "show",
                     "set MailInput text 例:etc@gmail.com", "tap Send", "set MailInput text @example.com", "tap Send",
-                    "wait 2", "set Dropdown value 1", "tap ChangeCategory", "set MailInput text taro@yahoo.co.jp", "tap Send", "show");
+                    "wait 2", "set Dropdown value 1", "tap ChangeCategory", "set MailInput text taro@yahoo.co.jp", "tap Send", "show",
+                    "set ContactManagerUGUISample _dropdown none", "set MailInput text hanako", "tap Send");
                 Assert.Contains("Caption \"バグ報告\"", PlayerRun.Shown(output, 1));
                 Assert.Contains("Error \"Gmailアドレスを入力してください！\"", PlayerRun.Shown(output, 2));
                 Assert.DoesNotContain("Error \"", PlayerRun.Shown(output, 3));
                 Assert.Contains("MailInput \"taro@gmail.com\"", PlayerRun.Shown(output, 4));
                 var mail = output.Split('\n').Where(l => l.StartsWith("[OpenURL] mailto:")).ToList();
-                Assert.Single(mail);
+                Assert.Equal(2, mail.Count);
+                Assert.Contains("subject=GradationPuzzle&body=" + Environment.NewLine + Environment.NewLine, Uri.UnescapeDataString(mail[1]));
+                Assert.Contains("Gmail    : hanako@gmail.com", Uri.UnescapeDataString(mail[1]));
                 var url = Uri.UnescapeDataString(mail[0]);
                 Assert.StartsWith("[OpenURL] mailto:your.mail@gmail.com?subject=GradationPuzzle 【その他】&body=ご自由に入力してください。", url);
                 Assert.Contains("Gmail    : taro@gmail.com", url);

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using JALNEDOR;
+using JALNEDOR.Ad;
+using JALNEDOR.Json2;
 using JALNEDOR.Twitter;
 using UnityEngine;
 using Xunit;
@@ -71,6 +74,11 @@ namespace Tests
                 Assert.Contains("Windows open: none", PlayerRun.Shown(output, 2));
                 Assert.Contains("spot:1.lastKey\": 1", System.IO.File.ReadAllText(System.IO.Path.Combine(run.SaveFolder, "PlayerPrefs.json")));
             }
+            using (var down = new PlayerRun { Network = "http://127.0.0.1:9" })
+            {
+                down.Start();
+                Assert.Contains("incentiveJson == null", down.Log);
+            }
         }
 
         [Fact]
@@ -128,6 +136,57 @@ namespace Tests
                 Assert.False(judge(14));
                 Assert.False(judge(15));
                 Assert.True(judge(16));
+            }
+        }
+
+        [Fact]
+        public void A_cleared_queue_is_not_moved_on_by_a_request_still_in_flight()
+        {
+            using (var server = RuleTests.InProcess())
+            {
+                const string main = "https://gradationpuzzle.example/GradationPuzzle";
+                JsonManager.Start(main + "/General/GetGeneralList");
+                JsonManager.Clear();
+                JsonManager.Start(main + "/Nothing");
+                JsonManager.Start(main + "/History/InsertError");
+                Engine.Run(3);
+                JsonManager.Clear();
+                Assert.Single(server.Requests, r => r.Path.EndsWith("/Nothing"));
+                Assert.DoesNotContain(server.Requests, r => r.Path.EndsWith("/History/InsertError"));
+            }
+        }
+
+        /// <summary>An ad listener that writes down what it is told.</summary>
+        public class Heard : AdEventBase
+        {
+            public readonly List<string> Calls = new List<string>();
+            public override void OnAdLoaded(params object[] args) { Calls.Add("Loaded"); }
+            public override void OnAdFailedToLoad(params object[] args) { Calls.Add("FailedToLoad"); }
+            public override void OnAdOpening(params object[] args) { Calls.Add("Opening"); }
+            public override void OnAdClosed(params object[] args) { Calls.Add("Closed"); }
+            public override void OnAdLeavingApplication(params object[] args) { Calls.Add("LeavingApplication"); }
+            public override void OnAdRewarded(params object[] args) { Calls.Add("Rewarded " + string.Join(" ", args.Select(a => Convert.ToString(a, CultureInfo.InvariantCulture)))); }
+        }
+
+        [Fact]
+        public void A_rewarded_video_pays_every_listener_its_amount_in_any_culture()
+        {
+            using (RuleTests.InProcess())
+            {
+                ApplovinRewardedVideoViewThread.Initialize();
+                var listeners = new[] { new GameObject("A").AddComponent<Heard>(), new GameObject("B").AddComponent<Heard>() };
+                ApplovinRewardedVideoViewThread.AdEvent = new List<IAdEvent>(listeners);
+                var thread = GameObject.Find("_____ApplovinRewardedVideoViewThread");
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    thread.SendMessage("onAppLovinEventReceived", "REWARDAPPROVEDINFO|1.5|coins");
+                    thread.SendMessage("onAppLovinEventReceived", "HIDDENREWARDED");
+                }
+                finally { CultureInfo.CurrentCulture = culture; }
+                Assert.All(listeners, l => Assert.Equal(new[] { "Closed", "Rewarded 1.5 coins" }, l.Calls));
+                foreach (var l in listeners) UnityEngine.Object.Destroy(l.gameObject);
             }
         }
 

@@ -46,7 +46,8 @@ namespace Tests
                     { ""id"": 1, ""spot"": 7, ""type"": 0, ""active"": true, ""percent"": 30, ""language"": """" },
                     { ""id"": 2, ""spot"": 7, ""type"": 1, ""active"": true, ""percent"": 100, ""language"": """" },
                     { ""id"": 3, ""spot"": 7, ""type"": 2, ""active"": true, ""percent"": 100, ""language"": ""korean"" },
-                    { ""id"": 4, ""spot"": 8, ""type"": 0, ""active"": false, ""percent"": 100, ""language"": """" }
+                    { ""id"": 4, ""spot"": 8, ""type"": 0, ""active"": false, ""percent"": 100, ""language"": """" },
+                    { ""id"": 5, ""spot"": 10, ""type"": 0, ""active"": true, ""percent"": 100, ""language"": ""!korean"" }
                 ]");
                 AdManager.Initialize();
                 Engine.Run(5);
@@ -58,6 +59,27 @@ namespace Tests
                 Assert.Equal(4000, picks.Count(id => id == 1 || id == 2));
                 Assert.Null(AdManager.Judge(8));
                 Assert.Null(AdManager.Judge(9));
+                Assert.Equal(5, AdManager.Judge(10).id);
+            }
+        }
+
+        [Fact]
+        public void A_launcher_opening_on_enable_with_no_view_for_its_spot_loads_without_throwing()
+        {
+            using (InProcess())
+            {
+                var go = new GameObject("Launcher");
+                go.SetActive(false);
+                var launcher = go.AddComponent<AdLauncher>();
+                launcher._spot = 99;
+                typeof(AdLauncher).GetField("_onEnableOpen", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(launcher, true);
+                var error = Console.Error;
+                var log = new System.IO.StringWriter();
+                Console.SetError(log);
+                try { go.SetActive(true); }
+                finally { Console.SetError(error); }
+                Assert.DoesNotContain("Exception", log.ToString());
+                UnityEngine.Object.Destroy(go);
             }
         }
     }

@@ -150,11 +150,10 @@ namespace JALNEDOR
             string model = SystemInfo.deviceModel;
             //本文
             string body = string.Empty;
-            // The body starts with the template of the selected category; _dropdown is used here
-            // without a null check.
+            // The body starts with the template of the selected category, when there is a dropdown.
             for (int i = 0, imax = Category.Length; i < imax; i++)
             {
-                if (Category[i].Key == _dropdown.captionText.text)
+                if (_dropdown != null && Category[i].Key == _dropdown.captionText.text)
                 {
                     body = Category[i].Value;
                     break;

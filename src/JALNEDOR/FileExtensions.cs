@@ -18,7 +18,7 @@ namespace JALNEDOR
 
                     package = Application.identifier;
 
-#if UNITY_EDITOR || UNITY_IOS
+#if UNITY_EDITOR || !UNITY_ANDROID
                     _basePath = Application.persistentDataPath;
 #elif UNITY_ANDROID
                     using (var jc = new AndroidJavaClass("android.os.Environment"))

@@ -11,9 +11,8 @@ namespace JALNEDOR
             gameObject = Resources.Load(path);
 
             // Throws if nothing exists at the path, since Instantiate gets null.
-            gameObject = UnityEngine.Object.Instantiate(gameObject);
+            var value = UnityEngine.Object.Instantiate(gameObject) as GameObject;
 
-            var value = gameObject as GameObject;
             // Instantiate appends "(Clone)" to the name; this copies the source name back onto the
             // instance.
             value.name = gameObject.name;
@@ -44,11 +43,13 @@ namespace JALNEDOR
                 gameObject.transform.localScale = Vector3.zero;
                 gameObject.transform.localPosition = Vector3.zero;
                 // Reading .material creates a per-object material instance; its texture is cleared
-                // before the renderer loses it.
+                // before the renderer loses it, and the instance is destroyed with the object.
                 if (gameObject != null && gameObject.GetComponent<Renderer>() != null && gameObject.GetComponent<Renderer>().material != null)
                 {
+                    var material = gameObject.GetComponent<Renderer>().material;
                     gameObject.GetComponent<Renderer>().material.mainTexture = null;
                     gameObject.GetComponent<Renderer>().material = null;
+                    UnityEngine.Object.Destroy(material);
                 }
                 UnityEngine.Object.Destroy(gameObject, time);
             }

@@ -35,9 +35,8 @@ namespace JALNEDOR
         {
             GetIncentiveList((jo) =>
             {
-                // If the request fails, jo is null and this line throws inside the response
-                // callback.
-                this.IncentiveDtoList = jo.incentiveList;
+                // If the request fails, jo is null and the list stays null.
+                this.IncentiveDtoList = jo != null ? jo.incentiveList : null;
 
                 if (this.IncentiveDtoList != null)
                 {
@@ -121,8 +120,8 @@ namespace JALNEDOR
                         continue;
                     }
 
-                    // Every matching entry is judged, and its counters move forward even though
-                    // only the first match is returned.
+                    // Matching entries are judged newest first, up to the first that passes, so only
+                    // the entry returned moves its counters on.
                     if(!Judge(this.IncentiveDtoList[i]))
                     {
                         continue;
@@ -130,6 +129,7 @@ namespace JALNEDOR
 
                     // この時点ではまだ実行せず、最も優先度の高い物を実行する
                     judgeInvoke.Add(IncentiveDtoList[i]);
+                    break;
                 }
             }
             finally

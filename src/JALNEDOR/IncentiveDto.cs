@@ -113,7 +113,7 @@ namespace JALNEDOR
                 }
 
                 // is_not is true for entries without a '!' prefix, meaning a plain include. The
-                // first entry that contains the current language decides the result: true for an
+                // first entry that names the current language decides the result: true for an
                 // include, false for an exclusion.
                 var is_not = spLanguage[0] != '!';
 
@@ -122,9 +122,8 @@ namespace JALNEDOR
                     notCnt++;
                 }
 
-                // Substring match: "english" is also found inside "!english", which is how
-                // exclusions are caught.
-                if (spLanguage.Contains(currentLanguage))
+                // Whole-name match, with or without the '!' of an exclusion.
+                if (spLanguage.TrimStart('!') == currentLanguage)
                 {
                     return is_not;
 				}

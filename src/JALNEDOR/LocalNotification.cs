@@ -96,8 +96,14 @@ namespace JALNEDOR
 			    {NotificationName, id}
 			};
             notif.fireDate = DateTime.Now.AddSeconds(delayTime);
-            UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif);
-            UnityEngine.iOS.NotificationServices.presentLocalNotificationNow(notif);
+            if (delayTime > 0)
+            {
+                UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif);
+            }
+            else
+            {
+                UnityEngine.iOS.NotificationServices.PresentLocalNotificationNow(notif);
+            }
 #endif
         }
 

@@ -30,7 +30,13 @@ namespace JALNEDOR
                 {
                     var a = default(Platform);
 
+#if UNITY_EDITOR
+                    a = _editor;
+#elif UNITY_IOS
+                    a = _ios;
+#else
                     a = _android;
+#endif
 
                     if (a._testMode)
                     {

@@ -90,8 +90,8 @@ namespace JALNEDOR.Ad
 			// nothing.
 			if(_onEnableOpen)
 			{
-				// Throws if CurrenrtAdView is null.
-				switch(CurrenrtAdView.AdStatus)
+				// With no view chosen yet, LoadAd picks one or tells the listeners that it failed.
+				switch(CurrenrtAdView == null ? AdStatus.None : CurrenrtAdView.AdStatus)
 				{
 					case AdStatus.None:
 					case AdStatus.FailedToLoad:

@@ -11,7 +11,7 @@ namespace JALNEDOR.Ad
 	public class AdManager : ScriptableObject
 	{
 		/// <summary>
-		/// Server base URL per platform; Url only ever returns the Android one.
+		/// Server base URL per platform; Url returns the one of the platform built for.
 		/// </summary>
 		[System.Serializable]
 		public class Environment
@@ -25,7 +25,11 @@ namespace JALNEDOR.Ad
 			{
 				get
 				{
+#if UNITY_IOS
+					return _iOS;
+#else
 					return _android;
+#endif
 				}
 			}
 		}
@@ -136,7 +140,7 @@ namespace JALNEDOR.Ad
 
 				_thread = o.AddComponent<AdThread>();
 				_thread.StartCoroutine(GetAdListThread(Instance._url.Url + "/Ad/GetAdList"));
-				// AdvertisingId is read synchronously here, through Android Java calls.
+				// AdvertisingId is read synchronously here, through Android Java calls on the device.
 				_thread.StartCoroutine(InsertAdvertisingIdThread(Instance._url.Url + "/Ad/InsertAdvertisingId", AdvertisingId));
 			}
 		}
@@ -179,13 +183,21 @@ namespace JALNEDOR.Ad
 					{
 						var jsonString = www.text;
 						s += "\n" + jsonString;
+						try
+						{
+							AdView = JsonUtility.FromJson<AdInformation>(jsonString);
+						}
+						catch(Exception e)
+						{
+							s += "\n" + e.Message;
+							jsonString = null;
+						}
 						if(!string.IsNullOrEmpty(jsonString))
 						{
-							// Only a non-empty response is kept for later fallback; an error
-							// leaves the saved copy unchanged.
+							// Only a non-empty response that parses is kept for later fallback; an
+							// error leaves the saved copy unchanged.
 							LastData = jsonString;
 						}
-						AdView = JsonUtility.FromJson<AdInformation>(jsonString);
 
 						Debug.Log(s);
 					}
@@ -340,11 +352,15 @@ namespace JALNEDOR.Ad
 		{
 			get
 			{
+#if UNITY_ANDROID && !UNITY_EDITOR
 				var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 				var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 				var client = new AndroidJavaClass("com.google.android.gms.ads.identifier.AdvertisingIdClient");
 				var adInfo = client.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", currentActivity);
 				return adInfo.Call<string>("getId");
+#else
+				return string.Empty;
+#endif
 			}
 		}
 	}

@@ -46,7 +46,7 @@ namespace JALNEDOR.Ad
 
 		/// <summary>
 		/// Result is cached on first call, so later language changes are ignored. language is
-		/// comma-separated; an entry matches when it contains the lowercased system language name.
+		/// comma-separated; an entry matches when it is the lowercased system language name.
 		/// </summary>
 		public bool JudgeLanguage()
 		{
@@ -75,7 +75,7 @@ namespace JALNEDOR.Ad
 					// Entries with "!" are skipped and do not count toward executeCount.
 					if(!lang.Contains("!"))
 					{
-						if(lang.ToLower().Contains(currentLanguage))
+						if(lang.Trim().ToLower() == currentLanguage)
 						{
 							_judgeLanguage = true;
 							break;
@@ -84,9 +84,8 @@ namespace JALNEDOR.Ad
 					}
 				}
 
-				// _judgeLanguage was set to false before the loop, so this is never null and the
-				// executeCount branch does not run.
-				if(_judgeLanguage == null)
+				// No entry matched: a list of "!" entries only allows every language.
+				if(_judgeLanguage == false)
 				{
 					if(executeCount == 0)
 					{

@@ -81,11 +81,9 @@ namespace JALNEDOR.Ad
                         // Expects pipe-separated fields with the amount at index 1 and the type at
                         // index 2; fewer fields or a non-numeric amount throws.
                         string[] datas = _event.Split(separator);
-                        double rewardAmt = double.Parse(datas[1]);
+                        double rewardAmt = double.Parse(datas[1], System.Globalization.CultureInfo.InvariantCulture);
                         string rewardType = datas[2];
                         AdEvent[i].OnAdRewarded(rewardAmt, rewardType);
-                        // The stored info is cleared so one reward is never paid twice.
-                        _event = string.Empty;
                     }
                     continue;
                 }
@@ -95,6 +93,12 @@ namespace JALNEDOR.Ad
                     _event = args;
                     continue;
                 }
+            }
+            if (args.Contains("HIDDENREWARDED"))
+            {
+                // The stored info is cleared once every handler has it, so one reward is never
+                // paid twice.
+                _event = string.Empty;
             }
         }
     }

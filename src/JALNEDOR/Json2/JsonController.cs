@@ -139,6 +139,20 @@ namespace JALNEDOR.Json2
                         if (sec >= timeLimit)
                         {
                             exception += ":time out error";
+
+                            // The caller still gets its answer: a request that is not done.
+                            try
+                            {
+                                if (result != null)
+                                {
+                                    result(this, www);
+                                }
+                            }
+                            catch (Exception e)
+                            {
+                                exception += e.Message + '\n' + e.StackTrace + '\n';
+                            }
+
                             break;
                         }
                     }
@@ -323,12 +337,14 @@ namespace JALNEDOR.Json2
 
                 var array2 = current as Array;
 
-                if (array != null)
+                if (array2 != null)
                 {
                     log.Append(ArrayToString(array2));
                 }
-
-                log.Append(current);
+                else
+                {
+                    log.Append(current);
+                }
             }
 
             if (log == null)

@@ -12,30 +12,37 @@ namespace JALNEDOR.Json2
     {
         public static void Start(string url, object[] param = null, Action<JsonController, WWW> result = null, float timeLimit = 0f)
         {
-            _task.Add(() =>
+            Action task = null;
+            task = () =>
             {
                 JsonController jsonController = new JsonController(url, param);
 
                 jsonController.Start((t, www) =>
                 {
-                    if (result != null)
+                    try
                     {
-                        result(t, www);
-                    }
-
-                    // On an error the failed task stays at the head and the queue stalls until
-                    // ReStart is called.
-                    if (string.IsNullOrEmpty(www.error))
-                    {
-                        _task.RemoveAt(0);
-
-                        if (_task.Count != 0)
+                        if (result != null)
                         {
-                            _task[0]();
+                            result(t, www);
+                        }
+                    }
+                    finally
+                    {
+                        // On an error or a time-out the failed task stays at the head and the queue
+                        // stalls until ReStart is called. A task cleared away moves nothing.
+                        if (www.isDone && string.IsNullOrEmpty(www.error) && _task.Count != 0 && _task[0] == task)
+                        {
+                            _task.RemoveAt(0);
+
+                            if (_task.Count != 0)
+                            {
+                                _task[0]();
+                            }
                         }
                     }
                 }, timeLimit);
-            });
+            };
+            _task.Add(task);
 
             // Only the first enqueued task starts at once; later ones wait for the chain.
             if (_task.Count == 1)
@@ -62,8 +69,7 @@ namespace JALNEDOR.Json2
         /// </summary>
         public static void Clear()
         {
-            // Requests already in flight still complete. Their callbacks then remove the head of
-            // whatever list is there, which may be a newer task.
+            // Requests already in flight still complete, but no longer move the queue.
             _task.Clear();
         }
     }

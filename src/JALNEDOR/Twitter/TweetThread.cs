@@ -69,10 +69,11 @@ namespace JALNEDOR.Twitter
                 return;
             }
             // Deactivating stops running coroutines at once, while Destroy only takes effect at
-            // the end of the frame. Unity's == null then reports the destroyed host as null, so
-            // the next Instance call builds a new one.
+            // the end of the frame, so the host is forgotten here and the next Instance call
+            // builds a new one.
             _instance.gameObject.SetActive(false);
             Destroy(_instance.gameObject);
+            _instance = null;
         }
         #endregion
     }
