@@ -114,20 +114,6 @@ namespace JALNEDOR.Json2
                             exception = "www.text:Null or Empty" + '\n';
                         }
 
-                        // Callback exceptions are caught so that the request is still disposed and
-                        // logged.
-                        try
-                        {
-                            if (result != null)
-                            {
-                                result(this, www);
-                            }
-                        }
-                        catch (Exception e)
-                        {
-                            exception += e.Message + '\n' + e.StackTrace + '\n';
-                        }
-
                         break;
                     }
                     else if (timeLimit != 0f)
@@ -139,26 +125,26 @@ namespace JALNEDOR.Json2
                         if (sec >= timeLimit)
                         {
                             exception += ":time out error";
-
-                            // The caller still gets its answer: a request that is not done.
-                            try
-                            {
-                                if (result != null)
-                                {
-                                    result(this, www);
-                                }
-                            }
-                            catch (Exception e)
-                            {
-                                exception += e.Message + '\n' + e.StackTrace + '\n';
-                            }
-
                             break;
                         }
                     }
 
                     yield return null;
                     end = DateTime.Now;
+                }
+
+                // The caller gets its answer whether the request is done or timed out. Callback
+                // exceptions are caught so that the request is still disposed and logged.
+                try
+                {
+                    if (result != null)
+                    {
+                        result(this, www);
+                    }
+                }
+                catch (Exception e)
+                {
+                    exception += e.Message + '\n' + e.StackTrace + '\n';
                 }
 
                 this.Log(www, start, end, exception);
