@@ -60,7 +60,7 @@ public class AdInterstitial : AdEventBase
     {
         // Records each ad opening on the server. category_type is "-1" and action_state01 is the
         // ad spot.
-        new JsonController("https://gradationpuzzle.example/GradationPuzzle/History/InsertLogAction"
+        new JsonController(UrlGradationPuzzle.InsertLogAction
                            , new object[]
                            {
                                "generate_id", MainManager.instance.user.GenerateId,

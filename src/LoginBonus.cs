@@ -27,7 +27,7 @@ public class LoginBonus : MonoBehaviour
         // The login bonus check happens only in the server callback. Nothing changes if the
         // request never calls back.
         new JsonController(
-            "https://gradationpuzzle.example/GradationPuzzle/GradationPuzzleUser/GameLogIn"
+            UrlGradationPuzzle.LogIn
             , new object[]
             {
                 "generate_id", MainManager.instance.user.GenerateId,
