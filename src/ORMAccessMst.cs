@@ -32,18 +32,17 @@ public class ORMAccessMst : MonoBehaviour {
         }
 
         // The bundled database overwrites the on-disk file once whenever the stored "DBVer" is
-        // below 5. A missing key counts as 1. Both literal 5s must move together.
-        if (PlayerPrefs.GetInt("DBVer", 1) < 5)
+        // below DBver. A missing key counts as 1.
+        if (PlayerPrefs.GetInt("DBVer", 1) < DBver)
         {
-            string dbPath = string.Empty;
             // Replace changes every occurrence of "files", so for example ".../files" becomes
             // ".../DB".
-            dbPath = Application.persistentDataPath.Replace("files", "DB");
+            string dbPath = Application.persistentDataPath.Replace("files", "DB");
             // The file name is the TextAsset's name plus ".bytes".
             string path = dbPath + "/" + database.name + FileUnit;
             if (FileCopy(path, database.bytes))
             {
-                PlayerPrefs.SetInt("DBVer", 5);
+                PlayerPrefs.SetInt("DBVer", DBver);
             }
         }
 
