@@ -87,13 +87,7 @@ public class Block : MonoBehaviour
 
     public bool AnswerCheck()
     {
-        bool flag = false;
-        if (!moveFlag)
-            if (blockX + blockY * manager.stageX == blockNum)
-                flag = true;
-
-        return flag;
-
+        return !moveFlag && blockX + blockY * manager.stageX == blockNum;
     }
     public void ChangeColor(Color color)
     {

@@ -151,9 +151,9 @@ public class MainManager : MonoBehaviour
 
     void Start()
     {
-        // Lives default to 10 on a first run; assigning through the properties writes the loaded
-        // values back to PlayerPrefs.
-        life = PlayerPrefs.GetInt(LifeKey, 10);
+        // Lives start at Const.LifeinitialValue on a first run; assigning through the properties
+        // writes the loaded values back to PlayerPrefs.
+        life = PlayerPrefs.GetInt(LifeKey, Const.LifeinitialValue);
         RewardLifeCount = PlayerPrefs.GetInt(RewardLifeCountKey, 0);
         RewardReplayCount = PlayerPrefs.GetInt(RewardReplayCountKey, 0);
     }
@@ -422,7 +422,6 @@ public class MainManager : MonoBehaviour
 
     public void SetHalfVolumeBGM()
     {
-        AudioSource bgm = this.bgm;
         if (bgm != null && bgm.isPlaying)
         {
             // The first volume seen is stored once and treated as the full volume from then on.
@@ -437,7 +436,6 @@ public class MainManager : MonoBehaviour
     }
     public void SetNormalVolumeBGM()
     {
-        AudioSource bgm = this.bgm;
         if (bgm != null && bgm.isPlaying)
         {
             if (!PlayerPrefs.HasKey(BGMVolumeSaveKeys))

@@ -87,9 +87,7 @@ public class Utility: Singleton<Utility>
         // returned only when both are empty, and may itself be empty.
         get
         {
-            string id = string.Empty;
-
-            id = UserData.DeviceId;
+            string id = UserData.DeviceId;
             if( !string.IsNullOrEmpty( id ) ) return id;
 
             id = UserData.MacAddress;

@@ -12,7 +12,7 @@ namespace Cross
         static string _javaClassName;
         static string JavaClassName
         {
-            get { return _javaClassName ?? (_javaClassName = ((AndroidBase<T>)new T()).ClassName); }
+            get { return _javaClassName ?? (_javaClassName = new T().ClassName); }
         }
 
         /// <summary>
