@@ -19,7 +19,7 @@ public class RankingManager : MonoBehaviour
     void Start()
     {
         {
-            System.Action<RankingJson> expression = json =>
+            System.Action<RankingJson> callback = json =>
             {
                 // A null response leaves the error label shown.
                 if (json != null)
@@ -31,7 +31,7 @@ public class RankingManager : MonoBehaviour
             new JALNEDOR.Json2.JsonController(UrlGradationPuzzle.GetRanking,
                                         //server url
                                          "generate_id", MainManager.instance.user.GenerateId)
-                                                    .Start(expression);
+                                                    .Start(callback);
         }
 
     }
@@ -46,20 +46,20 @@ public class RankingManager : MonoBehaviour
         rankingbase.gameObject.SetActive(true);
         for (int i = 0; i < ranking.rankingList.Count; i++)
         {
-            RankingIndex ran = Instantiate(rankingbase.gameObject).GetComponent<RankingIndex>();
-            ran.transform.parent = rankingbase.transform.parent;
+            RankingIndex rankingIndex = Instantiate(rankingbase.gameObject).GetComponent<RankingIndex>();
+            rankingIndex.transform.parent = rankingbase.transform.parent;
             // Reparenting can change the scale, so it is reset to keep rows at the template's
             // size.
-            ran.transform.localScale = Vector3.one;
-            Vector3 a = rankingbase.transform.localPosition;
-            a.y += indexY * i;
-            ran.transform.localPosition = a;
+            rankingIndex.transform.localScale = Vector3.one;
+            Vector3 position = rankingbase.transform.localPosition;
+            position.y += indexY * i;
+            rankingIndex.transform.localPosition = position;
             
-            ran.playerName.text = ranking.rankingList[i].user_name;
-            ran.point.text = ranking.rankingList[i].clear_stage.ToString();
+            rankingIndex.playerName.text = ranking.rankingList[i].user_name;
+            rankingIndex.point.text = ranking.rankingList[i].clear_stage.ToString();
             // Rank is the list position counted from 1, so rankingList must arrive sorted.
-            ran.rank.text = GetRankString(i+1);
-            ran.date.text = ranking.rankingList[i].updateDateTime.ToString("yyyy-MM-dd HH:mm");
+            rankingIndex.rank.text = GetRankString(i+1);
+            rankingIndex.date.text = ranking.rankingList[i].updateDateTime.ToString("yyyy-MM-dd HH:mm");
             
         }
         // A rank of 0 or below is shown as outside the ranking.
