@@ -134,13 +134,13 @@ public class StageData : MonoBehaviour
         // With the tables as shown: 10 + 20 + 30 + 30 + 30 = 120 stages.
         get
         {
-            int num = 0;
-            num += data1.Length / ((int)DataOffset.Total);
-            num += data2.Length / ((int)DataOffset.Total);
-            num += data3.Length / ((int)DataOffset.Total);
-            num += data4.Length / ((int)DataOffset.Total);
-            num += data5.Length / ((int)DataOffset.Total);
-            return num;
+            int total = 0;
+            total += data1.Length / ((int)DataOffset.Total);
+            total += data2.Length / ((int)DataOffset.Total);
+            total += data3.Length / ((int)DataOffset.Total);
+            total += data4.Length / ((int)DataOffset.Total);
+            total += data5.Length / ((int)DataOffset.Total);
+            return total;
         }
     }
 
