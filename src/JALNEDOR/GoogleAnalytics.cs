@@ -106,7 +106,7 @@ namespace JALNEDOR
         /// </summary>
         public static void LogPurchase(int productIndex, string productId, string itemName, string sku, string price, string itemNum, string transactionId, string cu = null)
         {
-            var sscw = "&pr" + productIndex;
+            var productPrefix = "&pr" + productIndex;
 
             // price is sent both as the product price and as the transaction revenue, so it
             // assumes a single line item. productId is only logged, never sent.
@@ -125,10 +125,10 @@ namespace JALNEDOR
             "&_v=ma1b3" +
             "&pa=purchase" +                                            // Product Action 
             (string.IsNullOrEmpty(cu) ? string.Empty : "&cu=" + cu)     // Currency Code
-              + sscw + "id=" + WWW.EscapeURL(sku)                       // Product  
-              + sscw + "nm=" + WWW.EscapeURL(itemName)                  // Product
-              + sscw + "pr=" + WWW.EscapeURL(price)                     // Product
-              + sscw + "qt=" + WWW.EscapeURL(itemNum)                   // Product
+              + productPrefix + "id=" + WWW.EscapeURL(sku)              // Product  
+              + productPrefix + "nm=" + WWW.EscapeURL(itemName)         // Product
+              + productPrefix + "pr=" + WWW.EscapeURL(price)            // Product
+              + productPrefix + "qt=" + WWW.EscapeURL(itemNum)          // Product
             + "&ta=Google%20Store"                                      // Transaction Affiliation
             + "&ti=" + WWW.EscapeURL(transactionId)                     // Transaction ID
             + "&tr=" + WWW.EscapeURL(price)                             // Transaction Revenue

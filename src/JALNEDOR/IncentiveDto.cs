@@ -101,7 +101,7 @@ namespace JALNEDOR
                     .Replace(" ", string.Empty)
                     .Replace("　", string.Empty);
 
-            var notCnt = 0;
+            var includeCount = 0;
 
             for(var i = 0; i < spArray.Length; i++)
             {
@@ -112,26 +112,25 @@ namespace JALNEDOR
                     continue;
                 }
 
-                // is_not is true for entries without a '!' prefix, meaning a plain include. The
-                // first entry that names the current language decides the result: true for an
-                // include, false for an exclusion.
-                var is_not = spLanguage[0] != '!';
+                // include is true for entries without a '!' prefix. The first entry that names the
+                // current language decides the result: true for an include, false for an exclusion.
+                var include = spLanguage[0] != '!';
 
-                if (is_not)
+                if (include)
                 {
-                    notCnt++;
+                    includeCount++;
                 }
 
                 // Whole-name match, with or without the '!' of an exclusion.
                 if (spLanguage.TrimStart('!') == currentLanguage)
                 {
-                    return is_not;
+                    return include;
 				}
 			}
 
             // No entry matched. The result is true only when the list had no include entries, that
             // is, it held exclusions only.
-            return notCnt == 0;
+            return includeCount == 0;
 		}
 	}
 }

@@ -28,22 +28,22 @@ namespace JALNEDOR
             {
                 get
                 {
-                    var a = default(Platform);
+                    var platform = default(Platform);
 
 #if UNITY_EDITOR
-                    a = _editor;
+                    platform = _editor;
 #elif UNITY_IOS
-                    a = _ios;
+                    platform = _ios;
 #else
-                    a = _android;
+                    platform = _android;
 #endif
 
-                    if (a._testMode)
+                    if (platform._testMode)
                     {
-                        return a._testing;
+                        return platform._testing;
                     }
 
-                    return a._production;
+                    return platform._production;
                 }
             }
         }
@@ -196,16 +196,16 @@ namespace JALNEDOR
 
         public static string Twitter(string add)
         {
-            var a = string.Empty;
+            var folder = string.Empty;
 #if UNITY_EDITOR || UNITY_STANDALONE_WIN
-            a = "/TwitterWin/";
+            folder = "/TwitterWin/";
 #elif UNITY_ANDROID
-            a = "/TwitterAndroid/";
+            folder = "/TwitterAndroid/";
 #elif UNITY_IOS
-            a = "/TwitterIos/";
+            folder = "/TwitterIos/";
 #endif
 
-            return (string.IsNullOrEmpty(Instance._twitter.Url) ? Instance._default.Url : Instance._twitter.Url) + a + add;
+            return (string.IsNullOrEmpty(Instance._twitter.Url) ? Instance._default.Url : Instance._twitter.Url) + folder + add;
         }
     }
 }

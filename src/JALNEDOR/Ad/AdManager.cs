@@ -177,19 +177,19 @@ namespace JALNEDOR.Ad
 			{
 				if(www.isDone)
 				{
-					var s = "AdManager Url : " + url;
+					var log = "AdManager Url : " + url;
 
 					if(string.IsNullOrEmpty(www.error))
 					{
 						var jsonString = www.text;
-						s += "\n" + jsonString;
+						log += "\n" + jsonString;
 						try
 						{
 							AdView = JsonUtility.FromJson<AdInformation>(jsonString);
 						}
 						catch(Exception e)
 						{
-							s += "\n" + e.Message;
+							log += "\n" + e.Message;
 							jsonString = null;
 						}
 						if(!string.IsNullOrEmpty(jsonString))
@@ -199,12 +199,12 @@ namespace JALNEDOR.Ad
 							LastData = jsonString;
 						}
 
-						Debug.Log(s);
+						Debug.Log(log);
 					}
 					else
 					{
-						s += "\n" + www.error; 
-						Debug.LogError(s);
+						log += "\n" + www.error; 
+						Debug.LogError(log);
 					}
 					break;
 				}
