@@ -58,7 +58,7 @@ namespace JALNEDOR
             {
                 // When no camera is assigned, one on this object is used. If there is none, Adjust
                 // logs and returns.
-                target = base.gameObject.GetComponent<Camera>();
+                target = gameObject.GetComponent<Camera>();
             }
             Adjust(target, width, height);
         }
@@ -95,11 +95,11 @@ namespace JALNEDOR
             {
                 if (Screen.width > Screen.height)
                 {
-                    viewReal.Set(Screen.width, Screen.height, (float)Screen.height / (float)Screen.width);
+                    viewReal.Set(Screen.width, Screen.height, (float)Screen.height / Screen.width);
                 }
                 else
                 {
-                    viewReal.Set(Screen.width, Screen.height, (float)Screen.width / (float)Screen.height);
+                    viewReal.Set(Screen.width, Screen.height, (float)Screen.width / Screen.height);
                 }
             }
 

@@ -14,9 +14,7 @@ namespace JALNEDOR
             {
                 if (string.IsNullOrEmpty(_basePath))
                 {
-                    var package = default(string);
-
-                    package = Application.identifier;
+                    var package = Application.identifier;
 
 #if UNITY_EDITOR || !UNITY_ANDROID
                     _basePath = Application.persistentDataPath;

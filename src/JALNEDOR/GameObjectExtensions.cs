@@ -7,8 +7,7 @@ namespace JALNEDOR
     {
         public static GameObject CreateFromResources(string path)
         {
-            var gameObject = default(UnityEngine.Object);
-            gameObject = Resources.Load(path);
+            var gameObject = Resources.Load(path);
 
             // Throws if nothing exists at the path, since Instantiate gets null.
             var value = UnityEngine.Object.Instantiate(gameObject) as GameObject;
@@ -62,33 +61,33 @@ namespace JALNEDOR
                 return null;
             }
 
-            var pickup = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-            pickup.name = gameObject.name;
+            var copy = UnityEngine.Object.Instantiate<GameObject>(gameObject);
+            copy.name = gameObject.name;
 
             if (parent == null)
             {
                 // Without an explicit parent the copy becomes a sibling of the source; false keeps
                 // local values instead of world ones.
-                pickup.transform.SetParent(gameObject.transform.parent, false);
+                copy.transform.SetParent(gameObject.transform.parent, false);
             }
             else
             {
-                pickup.transform.SetParent(parent.transform, false);
+                copy.transform.SetParent(parent.transform, false);
             }
 
             // Copied again after reparenting so the copy matches the source's local transform
             // under the new parent.
-            pickup.transform.localPosition = gameObject.transform.localPosition;
-            pickup.transform.localScale = gameObject.transform.localScale;
-            pickup.transform.localRotation = gameObject.transform.localRotation;
+            copy.transform.localPosition = gameObject.transform.localPosition;
+            copy.transform.localScale = gameObject.transform.localScale;
+            copy.transform.localRotation = gameObject.transform.localRotation;
 
             // Null keeps the active state inherited from the source.
             if (active != null)
             {
-                pickup.SetActive((bool)active);
+                copy.SetActive((bool)active);
             }
 
-            return pickup;
+            return copy;
         }
 
         public static T Clone<T>(this GameObject gameObject, bool? active = null, Transform parent = null) where T : class

@@ -35,8 +35,7 @@ namespace JALNEDOR.Ad
 				_OnAdClosed(null, null);
 			}
 
-			AdSize adSize = null;
-			adSize = AdSize.Banner;
+			AdSize adSize = AdSize.Banner;
 			_ad = new BannerView(_appId.Id, adSize, adPosition);
 
 			// Removing before adding keeps each handler to one subscription.
